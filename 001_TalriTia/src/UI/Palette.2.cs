@@ -1,0 +1,10 @@
+namespace TalriTia.UI
+{
+	/// <summary>
+	/// Each Max member gives the element count, for sizing palette arrays.
+	/// </summary>
+	public enum PaletteElement { Back, Fore, Max }
+	public enum PaletteField { Disabled, Normal, Selected, Max }
+	public enum PaletteHighlight { Normal, Hover, Max }
+	public enum PaletteIndex { Header, Cell }
+}
