@@ -969,7 +969,7 @@ namespace TalriTia.UI {
          Rectangle r1 = new Rectangle( 0, 0,
             r.Width, r.Height );
          r1 = Rectangles.ApplyMargins( mg, r1 );
-         if ( colInfo.SortMarker != SortMarker.None ) {
+         if ( colInfo.SortMarker != SortOrder.None ) {
             // Reserve room for the 9-pixel sort arrow and a gap before the text is laid out.
             r1.Width -= 11 + mg.Right;
          }
@@ -980,7 +980,7 @@ namespace TalriTia.UI {
                GetPalette( colInfo ).GetColor( pp, PaletteElement.Back ) ) ) {
                g.FillRectangle( b, r );
             }
-            if ( colInfo.SortMarker != SortMarker.None ) {
+            if ( colInfo.SortMarker != SortOrder.None ) {
                Rectangle r2 = new Rectangle( 0, 0, 9, 13 );
                Rectangles.LayoutRectangle( ref r2, System.Drawing.ContentAlignment.MiddleRight,
                   r, mg );
@@ -1578,13 +1578,13 @@ namespace TalriTia.UI {
                      }
                      rect.Height = rowInfo.Height;
                      pp.Index = rowInfo.PaletteIndex;
-                     pp.Field = rowInfo.Enabled ? PaletteField.Normal : PaletteField.Gray;
-                     // Only the enabled row under the pointer gets the normal highlight; every
-                     // other row is drawn with the grey one. _Mouse.RowIndex is a visible-row
+                     pp.Field = (int)( rowInfo.Enabled ? PaletteField.Normal : PaletteField.Gray );
+                     // Only the enabled row under the pointer is highlighted; every other row is
+                     // drawn without. _Mouse.RowIndex is a visible-row
                      // index, so it is compared with vrIdx.
-                     pp.Highlight = ( rowInfo.Enabled &&
+                     pp.Highlight = (int)( ( rowInfo.Enabled &&
                         _Mouse.RowHit && vrIdx == _Mouse.RowIndex ) ?
-                        PaletteHighlight.Normal : PaletteHighlight.Gray;
+                        PaletteHighlight.Hover : PaletteHighlight.Gray );
                      rowInfo.Height = DrawRow( g, gridBrush, false, rowInfo, rect, pp );
                   }
                   _VisibleRows[ vrIdx ] = rowInfo;

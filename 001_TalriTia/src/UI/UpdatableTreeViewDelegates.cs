@@ -3,16 +3,6 @@ using System.Windows.Forms;
 
 namespace TalriTia.UI
 {
-	/// <summary>
-	/// Returns the usual comparer sign: negative, zero or positive.
-	/// </summary>
-	public delegate int UlvCompareItemsDelegate(UpdatableListView sender, ColumnHeader col, SortOrder sortOrder, object item1, object item2);
-	/// <summary>
-	/// The returned key matches existing items to data items across refreshes.
-	/// </summary>
-	public delegate object UlvGetItemKeyDelegate(UpdatableListView sender, object item);
-	public delegate void UlvUpdateItemDelegate(UpdatableListView sender, ListViewItem lvItem, object item);
-
 	public delegate object UtvGetItemKeyDelegate(UpdatableTreeView tv, object item);
 	/// <summary>
 	/// The handler appends the items for a level to the given list.
