@@ -163,7 +163,7 @@ namespace CsWol
                 case HostPower.Off:
                     lvitem.SubItems[ ColStatus.Index ].Text = "Off";
                     break;
-                case HostPower.NotAvaible:
+                case HostPower.Indeterminate:
                     lvitem.SubItems[ ColStatus.Index ].Text = "N/A";
                     break;
             }
@@ -184,7 +184,7 @@ namespace CsWol
 
             // Image slots are 0 for N/A, 1 for On and 2 for anything else, so the attached image
             // list must hold at least three images in that order.
-            if( host.Power == HostPower.NotAvaible )
+            if( host.Power == HostPower.Indeterminate )
                 lvitem.ImageIndex = 0;
             else if( host.Power == HostPower.On )
                 lvitem.ImageIndex = 1;

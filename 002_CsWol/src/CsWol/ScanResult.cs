@@ -61,7 +61,7 @@ namespace CsWol
 
                         // The prefix length is always 24, whatever mask the chosen interface
                         // really has.
-                        Validators.GetIpRange(ip.GetAddressBytes(), 24, ref mask, ref ip4Broadcast);
+                        Validators.GetIpRange(ip.GetAddressBytes(), 24, out mask, out ip4Broadcast);
 
                         list.Add(ip4Broadcast.ToString());
                     }

@@ -145,19 +145,19 @@ namespace CsWol
 			
 			switch (kvp.Value.Power)
 				{
-				case HostPower.ON:
+				case HostPower.On:
 					{
 					// Image indices assume the image list holds unknown at 0, on at 1 and off at
 					// 2.
 					lvitem.ImageIndex = 1;
 					break;
 					}
-				case HostPower.OFF:
+				case HostPower.Off:
 					{
 					lvitem.ImageIndex = 2;
 					break;
 					}
-				case HostPower.UNKNOWN:
+				case HostPower.Indeterminate:
 					{
 					lvitem.ImageIndex = 0;
 					break;

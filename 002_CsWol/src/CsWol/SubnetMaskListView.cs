@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using TalriTia;
-using TalriTia.Log;
-using TalriTia.Message;
 using TalriTia.UI;
 
 using CsWolPing;
@@ -45,15 +43,15 @@ namespace CsWol {
 			if (col == this.ColSubnetMask) {
 				// The range column sorts by its start address, the same as the From column, not by
 				// prefix length.
-				ret = Helpers.Compare(subnet1.MinIP.Address, subnet2.MinIP.Address, sort == SortOrder.Descending);
+				ret = new IPSortingComparer().Compare(subnet1.MinIP, subnet2.MinIP, sort == SortOrder.Descending);
 			}
 
 			if (col == this.ColSubnetFrom) {
-				ret = Helpers.Compare(subnet1.MinIP.Address, subnet2.MinIP.Address, sort == SortOrder.Descending);
+				ret = new IPSortingComparer().Compare(subnet1.MinIP, subnet2.MinIP, sort == SortOrder.Descending);
 			}
 
 			if (col == this.ColSubnetTo) {
-				ret = Helpers.Compare(subnet1.MaxIP.ToString(), subnet2.MaxIP.ToString(), sort == SortOrder.Descending);
+				ret = new IPSortingComparer().Compare(subnet1.MaxIP, subnet2.MaxIP, sort == SortOrder.Descending);
 			}
 
 			if (col == this.ColEnabled) {

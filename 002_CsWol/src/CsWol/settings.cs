@@ -29,7 +29,7 @@ namespace CsWol
                         IPAddress minIp = IPAddress.None;
                         IPAddress maxIp = IPAddress.None;
 
-                        Validators.GetIpRange(a.GetAddressBytes(), 24, ref minIp, ref maxIp);
+                        Validators.GetIpRange(a.GetAddressBytes(), 24, out minIp, out maxIp);
 
                         // currentRoot must already be the start of a /24 block, since it is
                         // compared with the block start of each local IPv4 address.
@@ -115,7 +115,7 @@ namespace CsWol
                 IPAddress minIp = IPAddress.None;
                 IPAddress maxIp = IPAddress.None;
 
-                Validators.GetIpRange(curentIP.GetAddressBytes(), 24, ref minIp, ref maxIp);
+                Validators.GetIpRange(curentIP.GetAddressBytes(), 24, out minIp, out maxIp);
 
                 WarnOutsideIP(minIp);
 
@@ -299,11 +299,11 @@ namespace CsWol
 
                     IPAddress minIp = IPAddress.None;
                     IPAddress maxIp = IPAddress.None;
-                    Validators.GetIpRange(curentIP.GetAddressBytes(), 24, ref minIp, ref maxIp);
+                    Validators.GetIpRange(curentIP.GetAddressBytes(), 24, out minIp, out maxIp);
 
                     WarnOutsideIP(minIp);
 
-                    Subnet subnet = new Subnet(minIp, 24, true);
+                    Subnet subnet = new Subnet(minIp, 24, toChange.Enabled);
 
                     if (!_allSubnets.Contains(subnet))
                     {

@@ -54,7 +54,7 @@ namespace CylaTec
             this.toolStripStatusLabel1 = new System.Windows.Forms.ToolStripStatusLabel();
             this._statusWake = new System.Windows.Forms.ToolStripStatusLabel();
             this.panel1 = new System.Windows.Forms.Panel();
-            this._hostList = new CylaTec.HostListView();
+            this._hostList = new CsWol.HostListView();
             this.contextMenuStrip1.SuspendLayout();
             this.panel3.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).BeginInit();
@@ -346,7 +346,7 @@ namespace CylaTec
 
         #endregion
 
-        private CylaTec.HostListView _hostList;
+        private CsWol.HostListView _hostList;
         private System.Windows.Forms.LinkLabel linkLabel1;
         private System.Windows.Forms.ImageList imageList1;
         private System.Windows.Forms.PictureBox pictureBox2;

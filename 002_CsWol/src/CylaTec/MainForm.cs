@@ -9,8 +9,9 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 
-using CylaTecData;
-using CylaTecPing;
+using CsWolData;
+using CsWolPing;
+using CsWol;
 using TalriTia;
 using TalriTia.UI;
 
@@ -281,7 +282,7 @@ namespace CylaTec
 
                     if (!found)
                     {
-                        currentList.Add(new HostStateComplete(_hosts.Hosts[i].MacAddr, HostPower.Undefined, 0, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, _hosts.Hosts[i].HostName, new List<IPAddress>(), _hosts.Hosts[i].HostDescr, IPAddress.Parse(_hosts.Hosts[i].SourceInterface)));
+                        currentList.Add(new HostStateComplete(_hosts.Hosts[i].MacAddr, HostPower.Indeterminate, 0, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, _hosts.Hosts[i].HostName, new List<IPAddress>(), _hosts.Hosts[i].HostDescr, IPAddress.Parse(_hosts.Hosts[i].SourceInterface)));
                     }
                 }
             }
@@ -313,7 +314,7 @@ namespace CylaTec
                             {
                                 IPAddress _minSubnetValue = IPAddress.None;
                                 IPAddress _maxSubnetValue = IPAddress.None;
-                                Validators.GetIpRange(unicastAddress.GetAddressBytes(), 24, ref _minSubnetValue, ref _maxSubnetValue);
+                                Validators.GetIpRange(unicastAddress.GetAddressBytes(), 24, out _minSubnetValue, out _maxSubnetValue);
 
                                 if (!_existingSubnets.Contains(_minSubnetValue.ToString()))
                                 {
@@ -529,7 +530,7 @@ namespace CylaTec
         /// </summary>
         void Delete()
         {
-            if (_hostList.SelectedItems.Count >= 0)
+            if (_hostList.SelectedItems.Count > 0)
             {
                 if (MessageBox.Show("Delete selected item(s)?", "Delete?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
@@ -628,7 +629,7 @@ namespace CylaTec
         /// </summary>
         void WakeUp()
         {
-            if (_hostList.SelectedItems.Count >= 0)
+            if (_hostList.SelectedItems.Count > 0)
             {
                 if (MessageBox.Show("Wake up selected item(s)?", "Wake up?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
