@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # The stand-in LAN: two network namespaces joined by a veth pair. wol-pc (10.77.0.1/24) is this
-# machine, where the program, the examples and the tests run; wol-host (10.77.0.2/24, name
+# machine, where the program, the examples and the tests run; wol-host (10.77.0.2/24, MAC
+# 02-77-00-00-00-02, name
 # "lanhost") answers pings and prints the MAC of each Wake-on-LAN packet it gets on UDP port 9
 # (also written to /tmp/wol-lan/wol.log). No packet leaves it.
 #   bash stubs/lan.sh up | down
@@ -17,7 +18,7 @@ up() {
   printf '127.0.0.1 localhost\n10.77.0.1 wolpc\n10.77.0.2 lanhost\n' > /etc/netns/wol-pc/hosts
   ip netns add wol-pc
   ip netns add wol-host
-  ip link add wol0 netns wol-pc type veth peer name wol1 netns wol-host
+  ip link add wol0 netns wol-pc address 02:77:00:00:00:01 type veth peer name wol1 netns wol-host address 02:77:00:00:00:02
   ip -n wol-pc addr add 10.77.0.1/24 broadcast 10.77.0.255 dev wol0
   ip -n wol-host addr add 10.77.0.2/24 broadcast 10.77.0.255 dev wol1
   for ns in wol-pc wol-host; do

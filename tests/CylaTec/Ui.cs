@@ -27,28 +27,34 @@ namespace Tests.CylaTec
 		}
 
 		/// <summary>
-		/// Runs the action; each form it opens is handed to the next answer, or closed when none is
-		/// left. Returns the titles of the forms that opened.
+		/// Runs the action; each time a form it opens comes on top (again, once a box it opened is
+		/// gone), it is handed to the next answer, or closed when none is left. Answers must not
+		/// block: Click posts the click. Returns the titles of the forms handled.
 		/// </summary>
 		public static List<string> Modal(Action action, params Action<Form>[] answers)
 		{
 			List<string> seen = new List<string>();
-			HashSet<Form> known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+			HashSet<Form> before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+			List<Form> opened = new List<Form>();
+			Form last = null;
 			int next = 0;
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
 			timer.Tick += (s, e) =>
 			{
-				foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+				foreach (Form f in Application.OpenForms)
 				{
-					if (!known.Contains(f) && f.Visible)
-					{
-						known.Add(f);
-						seen.Add(f.Text);
-						if (next < answers.Length)
-							answers[next++](f);
-						else
-							f.Close();
-					}
+					if (!before.Contains(f) && !opened.Contains(f))
+						opened.Add(f);
+				}
+				Form top = opened.LastOrDefault(f => f.Visible && !f.IsDisposed);
+				if (top != null && top != last)
+				{
+					last = top;
+					seen.Add(top.Text);
+					if (next < answers.Length)
+						answers[next++](top);
+					else
+						top.Close();
 				}
 			};
 			timer.Start();
@@ -59,7 +65,8 @@ namespace Tests.CylaTec
 
 		public static void Click(Control parent, string text)
 		{
-			Find<Button>(parent, b => b.Text.Replace("&", "") == text).PerformClick();
+			Button b = Find<Button>(parent, c => c.Text.Replace("&", "") == text);
+			parent.BeginInvoke((Action)b.PerformClick);
 		}
 
 		public static T Find<T>(Control parent, Func<T, bool> match) where T : Control
