@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CsWolPing;
+using Xunit;
+
+namespace Tests.CsWolPing
+{
+	// Flushing the ARP table must not race with other tests' traffic to the LAN host.
+	[CollectionDefinition("Arp", DisableParallelization = true)]
+	public class ArpCollection { }
+
+	[Collection("Arp")]
+	public class ArpTests
+	{
+		static readonly IPAddress Host = IPAddress.Parse("10.77.0.2");
+
+		// Sends a datagram to the LAN host and waits for its ARP entry (null slots are skipped rows).
+		static IpToMacAddress[] PeerAfterTraffic()
+		{
+			using (UdpClient u = new UdpClient()) u.Send(new byte[1], 1, new IPEndPoint(Host, 9));
+			IpToMacAddress[] peer = null;
+			for (int i = 0; i < 50 && (peer == null || peer.Length == 0); i++, Thread.Sleep(100))
+				peer = Arp.GetArpTable().Where(a => Host.Equals(a.IpAddress)).ToArray();
+			return peer;
+		}
+
+		[Fact]
+		public void ArpTableHoldsLanHostUntilFlushed()
+		{
+			Process p = Process.Start(new ProcessStartInfo("ip", "netns exec wol-host cat /sys/class/net/wol1/address") { RedirectStandardOutput = true, UseShellExecute = false });
+			string mac = p.StandardOutput.ReadToEnd().Trim().Replace(':', '-').ToUpper();
+			int wol0 = int.Parse(File.ReadAllText("/sys/class/net/wol0/ifindex"));
+			foreach (Func<int> flush in new Func<int>[] { () => Arp.FlushIpNetTable(wol0), () => Arp.FlushIpNetTable2(2, wol0) })
+			{
+				IpToMacAddress[] peer = PeerAfterTraffic();
+				Assert.Equal(mac, BitConverter.ToString(Assert.Single(peer).MacAddress));
+				Assert.Equal(3, peer[0].Type);
+				Assert.Equal(0, flush());
+				Assert.DoesNotContain(Arp.GetArpTable(), a => Host.Equals(a.IpAddress));
+			}
+		}
+
+		[Fact]
+		public void GetAdaptersListsWol0AndSkipsLoopbackOnRequest()
+		{
+			byte[] mac = File.ReadAllText("/sys/class/net/wol0/address").Trim().Split(':').Select(h => Convert.ToByte(h, 16)).Concat(new byte[2]).ToArray();
+			Arp.IFROW_HELPER wol0 = Assert.Single(Arp.GetAdapters(true));
+			Assert.Equal("wol0", wol0.Name);
+			Assert.Equal(int.Parse(File.ReadAllText("/sys/class/net/wol0/ifindex")), wol0.Index);
+			Assert.Equal(Encoding.ASCII.GetString(mac), wol0.PhysAddr);
+			Assert.Equal(new[] { "lo", "wol0" }, Arp.GetAdapters(false).Select(a => a.Name).OrderBy(n => n));
+		}
+	}
+}
