@@ -28,8 +28,8 @@ namespace CsWolPing
 			_power = power;
 			_lastDataRecived = lastDataRecived;
 			_lastPing = lastPing;
-			// The progressive argument is ignored; the counter always starts at 0.
-			_progressive = 0;
+			_lastPingReply = lastPingReply;
+			_progressive = progressive;
 			_hostName = hostName;
 		}
 		#endregion
@@ -96,9 +96,6 @@ namespace CsWolPing
 		
 		#region ICloneable Membri di
 
-		/// <summary>
-		/// Clone copies neither the host name nor the last ping reply time.
-		/// </summary>
 		public object Clone()
 		{
 			HostState ret = new HostState();
@@ -107,6 +104,8 @@ namespace CsWolPing
 			ret._macAdrr = _macAdrr;
 			ret._lastPing = _lastPing;
 			ret._lastDataRecived = _lastDataRecived;
+			ret._lastPingReply = _lastPingReply;
+			ret._hostName = _hostName;
          
 			return ret;
 		}

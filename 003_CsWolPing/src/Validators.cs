@@ -82,9 +82,8 @@ namespace CsWolPing
 
 				for(int i=0;i< mac.Length ;i++)
 				{
-					// Digits and dashes are not upper-case letters, so any MAC containing them
-					// makes the result false.
-					if(!char.IsUpper(mac[i]))
+					// Any lower-case letter makes the result false.
+					if(char.IsLower(mac[i]))
 						ret = false;
 				}
 			}
