@@ -47,6 +47,8 @@ namespace Tests.CsWolPing
 				Dictionary<string, HostStateComplete> hosts = WaitFor(engine, l => Host(l, "10.77.0.1") != null && Host(l, "10.77.0.2") != null
 					&& Host(l, "10.77.0.1").Power == HostPower.On && Host(l, "10.77.0.2").Power == HostPower.On);
 				HostStateComplete me = Host(hosts, "10.77.0.1"), lan = Host(hosts, "10.77.0.2");
+				Assert.NotNull(me);
+				Assert.NotNull(lan);
 				Assert.Equal(HostPower.On, me.Power);
 				Assert.Equal(HostPower.On, lan.Power);
 				Assert.True(Validators.IsValidMAC(lan.MacAdrr));
@@ -88,6 +90,7 @@ namespace Tests.CsWolPing
 			try
 			{
 				HostStateComplete lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2") != null && Host(l, "10.77.0.2").Power == HostPower.On), "10.77.0.2");
+				Assert.NotNull(lan);
 				Assert.Equal(HostPower.On, lan.Power);
 				Assert.Equal("lanhost", lan.HostName);
 			}
