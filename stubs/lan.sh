@@ -61,7 +61,7 @@ case "${1:-}" in
     dotnet build "$top/002_CsWol/CylaTec.csproj" -v q -nologo
     run mono "$top/002_CsWol/bin/Debug/net48/CylaTec.exe" ;;
   test)
-    dotnet build "$top/tests/Tests.csproj" -v q -nologo
+    for p in tests/Tests.csproj examples/*/*.csproj; do dotnet build "$top/$p" -v q -nologo; done
     run dotnet test "$top/tests/Tests.csproj" --no-build ;;
   *) sed -n 2,10p "$0"; exit 2 ;;
 esac
