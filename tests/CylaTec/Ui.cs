@@ -23,7 +23,7 @@ namespace Tests.CylaTec
 		public static void Call(object o, string name)
 		{
 			MethodInfo m = o.GetType().GetMethod(name, All);
-			m.Invoke(o, m.GetParameters().Length == 0 ? null : new object[] { null, EventArgs.Empty });
+			m.Invoke(o, m.GetParameters().Length == 0 ? null : new object[] { null, null });
 		}
 
 		/// <summary>
