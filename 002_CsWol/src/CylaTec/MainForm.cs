@@ -684,7 +684,12 @@ namespace CylaTec
         {
             if (MessageBox.Show("Do you want to visit the GalreVo website?", "Want to visit the GalreVo website?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example");
+                // Mono's shell execute finds no opener for an address, so on Unix the desktop's
+                // opener is started by name.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    System.Diagnostics.Process.Start("xdg-open", "http://www.vendor.example");
+                else
+                    System.Diagnostics.Process.Start("http://www.vendor.example");
             }
         }
 

@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CsWol;
+using CsWolPing;
+using CylaTec;
+using Xunit;
+
+namespace Tests.CylaTec
+{
+	public class MainWindowTests
+	{
+		static string Cell(ListView list, ListViewItem item, string column)
+		{
+			return item.SubItems[Ui.Get<ColumnHeader>(list, column).Index].Text;
+		}
+
+		[Fact]
+		public void LiveListShowsLanHostOnAndGreysHostsOutsideTheSubnet()
+		{
+			string hostList;
+			using (MainForm form = HostTests.Start(out hostList, HostTests.Row("02-77-00-00-00-02", "10.77.0.255", "10.77.0.1"), HostTests.Row("02-78-00-00-00-09", "10.78.0.255", "10.78.0.1")))
+			{
+				ListView list = Ui.Get<ListView>(form, "_hostList");
+				ListViewItem lan = null;
+				Assert.True(Ui.Pump(() => (lan = list.Items.Cast<ListViewItem>().FirstOrDefault(i => Cell(list, i, "ColStatus") == "On")) != null, 40));
+				Assert.Equal("02-77-00-00-00-02", Cell(list, lan, "ColMACAddr"));
+				Assert.Equal("10.77.0.2", Cell(list, lan, "ColIps"));
+				Assert.NotEqual("", Cell(list, lan, "ColLastUpdate"));
+				Assert.Equal("10.77.0.1", Cell(list, lan, "ColSourceInterface"));
+				Assert.Equal(System.Drawing.Color.Black, lan.ForeColor);
+				ListViewItem other = list.Items.Cast<ListViewItem>().Single(i => i != lan);
+				Assert.Equal("N/A", Cell(list, other, "ColStatus"));
+				Assert.Equal(System.Drawing.Color.Silver, other.ForeColor);
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void HostDetectionAddsCheckedHostsAndWarnsWhenNothingIsNew()
+		{
+			string hostList;
+			using (MainForm form = HostTests.Start(out hostList))
+			{
+				PingSocketCollection engine = Ui.Get<PingSocketCollection>(form, "_pingSocket");
+				Assert.True(Ui.Pump(() => engine.HostList(0, false).ContainsKey("02-77-00-00-00-02"), 40));
+				List<bool> checks = new List<bool>();
+				string name = null;
+				Ui.Modal(() => Ui.Call(form, "_tool_NetworkScan_Click"), f =>
+				{
+					BindingSource rows = Ui.Get<BindingSource>(f, "hostStateCompleteDataGridItemBindingSource");
+					Ui.Call(f, "_btn_ResolveNames_Click");
+					HostStateCompleteDataGridItem lan = rows.Cast<HostStateCompleteDataGridItem>().Single(i => i.MAC == "02-77-00-00-00-02");
+					name = lan.HostName;
+					Ui.Call(f, "unseleToolStripMenuItem_Click");
+					checks.Add(lan.Add);
+					Ui.Call(f, "invertSelectionToolStripMenuItem_Click");
+					checks.Add(lan.Add);
+					Ui.Call(f, "unseleToolStripMenuItem_Click");
+					Ui.Call(f, "selectAllToolStripMenuItem_Click");
+					checks.Add(lan.Add);
+					Ui.Click(f, "Add cheked");
+				});
+				Assert.Equal("lanhost", name);
+				Assert.Equal(new[] { false, true, true }, checks);
+				string stored = File.ReadAllText(hostList);
+				Assert.Contains("<BrodcastAddr>10.77.0.255</BrodcastAddr><MacAddr>02-77-00-00-00-02</MacAddr><HostName>lanhost</HostName>", stored.Replace("\n", "").Replace(" ", ""));
+				Assert.Contains("<SourceInterface>10.77.0.1</SourceInterface>", stored);
+
+				Assert.Equal(new[] { "No new host" }, Ui.Modal(() => Ui.Call(form, "_tool_NetworkScan_Click")));
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void SettingsEditSubnetsAndRebuildTheEngine()
+		{
+			string hostList;
+			using (MainForm form = HostTests.Start(out hostList))
+			{
+				ListView subnets = null;
+				System.Action<string> select = ip =>
+				{
+					foreach (ListViewItem item in subnets.Items)
+						item.Selected = ((Subnet)item.Tag).MinIP.ToString() == ip;
+				};
+				var seen = Ui.Modal(() => Ui.Call(form, "_tool_Settings_Click"),
+					f =>
+					{
+						subnets = Ui.Get<ListView>(f, "_subnet_List");
+						Ui.Get<TextBox>(f, "_subnetMask").Text = "10.88.0.7";
+						Ui.Click(f, "Add");
+					},
+					warning => warning.Close(),
+					f =>
+					{
+						Ui.Get<TextBox>(f, "_subnetMask").Text = "10.88.0";
+						Ui.Click(f, "Add");
+					},
+					error => error.Close(),
+					f =>
+					{
+						select("10.88.0.0");
+						Ui.Get<TextBox>(f, "_subnetMask").Text = "10.89.0.1";
+						Ui.Click(f, "Change");
+					},
+					warning => warning.Close(),
+					f =>
+					{
+						select("10.89.0.0");
+						Ui.Click(f, "Enable");
+						f.BeginInvoke((System.Action)(() =>
+						{
+							select("10.77.0.0");
+							Ui.Click(f, "Remove");
+						}));
+					},
+					box => Ui.Click(box, "Yes"),
+					f =>
+					{
+						Ui.Get<CheckBox>(f, "m_PingUnreachableCheck").Checked = true;
+						Ui.Get<NumericUpDown>(f, "m_TimeUnreachable").Value = 5;
+						Ui.Click(f, "Ok");
+					});
+				Assert.Equal(new[] { "Settings", "Warning", "Settings", "Error", "Settings", "Warning", "Settings", "Remove?", "Settings" }, seen);
+				Subnet current = Ui.Get<PingSocketCollection>(form, "_pingSocket").SubnetList().Single();
+				Assert.Equal("10.89.0.0/24", current.ToString());
+				Assert.True(current.Enabled);
+				Assert.Equal("Current subnet: 10.89.0.0/24", Ui.Get<ToolStripLabel>(form, "_labCurrentSubnet").Text);
+				string settings = File.ReadAllText(Path.Combine(Path.GetDirectoryName(hostList), "settings.xml"));
+				Assert.Contains("<IPAddress>10.89.0.0</IPAddress>", settings);
+				Assert.DoesNotContain("10.77.0.0", settings);
+				Assert.Contains("<PingHostInterval>300000</PingHostInterval>", settings);
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void RefreshForcesScan()
+		{
+			string hostList;
+			using (MainForm form = HostTests.Start(out hostList))
+			{
+				string log = Path.Combine(Path.GetDirectoryName(hostList), "log.txt");
+				System.Func<int> scans = () => File.ReadAllText(log).Split('\n').Count(l => l.Contains("Complete network scan"));
+				Assert.True(Ui.Pump(() => scans() == 1, 10));
+				Ui.Call(form, "_tool_Refresh_Click");
+				Assert.True(Ui.Pump(() => scans() == 2, 10));
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void WebsiteLinkAsksThenOpensVendorAddress()
+		{
+			string hostList;
+			using (MainForm form = HostTests.Start(out hostList))
+			{
+				File.Delete("/tmp/wol-lan/opened.log");
+				Assert.Equal(new[] { "Want to visit the GalreVo website?" }, Ui.Modal(() => Ui.Call(form, "pictureBox2_Click")));
+				Assert.False(File.Exists("/tmp/wol-lan/opened.log"));
+				Ui.Modal(() => Ui.Call(form, "linkLabel1_LinkClicked"), box => Ui.Click(box, "Yes"));
+				Assert.True(Ui.Pump(() => File.Exists("/tmp/wol-lan/opened.log"), 10));
+				Assert.Equal("http://www.vendor.example\n", File.ReadAllText("/tmp/wol-lan/opened.log"));
+				form.Close();
+			}
+		}
+	}
+}
