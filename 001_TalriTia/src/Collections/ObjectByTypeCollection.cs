@@ -5,13 +5,13 @@ using System.Collections.Generic;
 namespace TalriTia.Collections
 {
 	/// <summary>
-	/// Groups objects by the GUID of their exact runtime type, so an object is found only by its
-	/// own type, not by a base type or interface.
+	/// Groups objects by their exact runtime type, so an object is found only by its own type, not
+	/// by a base type or interface.
 	/// </summary>
 	public class ObjectByTypeCollection
 	{
 		protected class ObjectList : List<object> { }
-		protected class ObjectDictionary : Dictionary<Guid, ObjectList> { }
+		protected class ObjectDictionary : Dictionary<Type, ObjectList> { }
 
 
 		protected ObjectDictionary _Dict = new ObjectDictionary();
@@ -32,7 +32,7 @@ namespace TalriTia.Collections
 			if (o != null)
 			{
 				ObjectList objects;
-				Guid gid = o.GetType().GUID;
+				Type gid = o.GetType();
 
 				if (!_Dict.TryGetValue(gid, out objects))
 					_Dict[gid] = objects = new ObjectList();
@@ -45,7 +45,7 @@ namespace TalriTia.Collections
 		{
 			int cnt = 0;
 			ObjectList objects;
-			if (_Dict.TryGetValue(type.GUID, out objects))
+			if (_Dict.TryGetValue(type, out objects))
 				cnt = objects.Count;
 
 			return cnt;
@@ -62,7 +62,7 @@ namespace TalriTia.Collections
 			Type type = typeof(T);
 
 			ObjectList objects;
-			if (_Dict.TryGetValue(type.GUID, out objects))
+			if (_Dict.TryGetValue(type, out objects))
 			{
 				int idx = index >= 0 ? index : objects.Count + index;
 				if (idx >= 0 && idx < objects.Count)
@@ -94,7 +94,7 @@ namespace TalriTia.Collections
 		public void RemoveObject(object o)
 		{
 			ObjectList objects;
-			if (o != null && _Dict.TryGetValue(o.GetType().GUID, out objects))
+			if (o != null && _Dict.TryGetValue(o.GetType(), out objects))
 				objects.Remove(o);
 		}
 	}
