@@ -76,8 +76,9 @@ namespace TalriTia {
 				if ((r1.Left <= r2.Left) && (r1.Right >= r2.Right)) {
 					list.Add(r1);
 					// r1 spans r2's full width, so the part of r2 covered by r1 is cut off from
-					// its top.
+					// its top, and r1 is used up.
 					MoveExtents(ref r2, 0, r1.Height - (r2.Top - r1.Top), 0, 0);
+					r1 = Rectangle.Empty;
 					optimized = true;
 					continue;
 				}

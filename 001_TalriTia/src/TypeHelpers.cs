@@ -33,19 +33,16 @@ namespace TalriTia {
 		}
 
 		/// <summary>
-		/// For arrays, the "[]" suffix is removed before lookup and added back after, so "Int32[]"
-		/// becomes "int[]". Names not in the map, including any not ending in a simple "[]", come
-		/// back as Type.Name unchanged.
+		/// For arrays, the brackets from the first "[" on are removed before lookup and added back
+		/// after, so "Int32[]" becomes "int[]" and "Int32[,]" becomes "int[,]". Names not in the
+		/// map come back as Type.Name unchanged.
 		/// </summary>
 		public static string TypeGetSimpleName(Type t) {
 			string result = t.Name;
+			int i = t.IsArray ? result.IndexOf('[') : result.Length;
 
-			if (t.IsArray)
-				result = result.Substring(0, result.IndexOf("[]"));
-
-			if (_TypeSimpleNameMap.TryGetValue(result, out result)) {
-				if (t.IsArray)
-					result += "[]";
+			if (_TypeSimpleNameMap.TryGetValue(result.Substring(0, i), out result)) {
+				result += t.Name.Substring(i);
 			}
 			else {
 				// TryGetValue resets result on a miss, so the original name has to be read again.

@@ -60,7 +60,7 @@ namespace TalriTia {
 			lfCharSet = 1;
 			lfOutPrecision = 7;
 			lfClipPrecision = 0;
-			lfQuality = 2;
+			lfQuality = quality;
 			lfPitchAndFamily = 242;
 			unsafe
 			{
@@ -247,7 +247,7 @@ namespace TalriTia {
 										sb.Append("\r\n");
 										sb.Append(wrapIndent);
 									}
-									lineStart = lastBreak + 1;
+									lineBreak = lineStart = lastBreak + 1;
 									// Chars already scanned past the break count toward the next
 									// line, so they are not scanned twice.
 									charCount = j - lineStart;
@@ -285,7 +285,7 @@ namespace TalriTia {
 					if (j > i) {
 						// Empty lines ("\n" or "\r\n" alone) are not indented, so blank lines
 						// carry no trailing whitespace.
-						if (j > i + 2 || j == i + 2 && text[i] != '\r') target.Append(indentStr);
+						if (j > i + 2 || j == i + 2 && text[i] != '\r' || j == i + 1 && text[i] != '\n') target.Append(indentStr);
 						target.Append(text, i, j - i);
 					}
 					i = j;
