@@ -82,8 +82,8 @@ namespace TalriTia {
 	/// </summary>
 	public class Holidays {
 		/// <summary>
-		/// Built once for the current year; since keys ignore the year, its fixed dates apply to
-		/// every year asked about.
+		/// Holds the fixed dates only; since keys ignore the year, they apply to every year asked
+		/// about. Easter is worked out per year.
 		/// </summary>
 		private static Dictionary<MonthDayKey, List<string>> _Holidays;
 		/// <summary>
@@ -92,7 +92,7 @@ namespace TalriTia {
 		private static Dictionary<int, MonthDayKey> _EastersMondays;
 
 		/// <summary>
-		/// Adds in the holiDict Dictionary the holidays for year
+		/// Adds in the holiDict Dictionary the fixed-date holidays for year
 		/// </summary>
 		/// <param name="year">Year</param>
 		/// <param name="holiDict">Dictionary to collect all holidays from year</param>
@@ -100,7 +100,7 @@ namespace TalriTia {
 			// Dictionary.Add throws on a duplicate key, so each fixed date may appear only once
 			// per dictionary.
 			holiDict.Add (new MonthDayKey(1, 1, year), new List<string>(new String[] { "Capodanno" }));
-			holiDict.Add (new MonthDayKey(6, 1, year), new List<string>(new String[] { " Epifania" }));
+			holiDict.Add (new MonthDayKey(6, 1, year), new List<string>(new String[] { "Epifania" }));
 			holiDict.Add (new MonthDayKey(25, 4, year), new List<string>(new String[] { "Festa della liberazione" }));
 			holiDict.Add (new MonthDayKey(1, 5, year), new List<string>(new String[] { "Festa dei lavoratori" }));
 			holiDict.Add (new MonthDayKey(2, 6, year), new List<string>(new String[] { "Festa della repubblica" }));
@@ -110,10 +110,6 @@ namespace TalriTia {
 			holiDict.Add (new MonthDayKey(25, 12, year), new List<string>(new String[] { "Natale" }));
 			holiDict.Add (new MonthDayKey(26, 12, year), new List<string>(new String[] { "Santo Stefano" }));
 			holiDict.Add (new MonthDayKey(31, 12, year), new List<string>(new String[] { "San Silvestro" }));
-			// Easter dates go through the merging helpers because they can coincide with a date
-			// already present.
-			AddEasterMondayInDictionary (year, holiDict);
-			AddEasterInDictionary (year, holiDict);
 		}
 
 		/// <summary>
@@ -145,7 +141,7 @@ namespace TalriTia {
 		}
 
 		/// <summary>
-		/// Adds all the holiday-key and holiday names for year Y
+		/// Adds the fixed holiday-keys and holiday names for year Y
 		/// in the _Holidays collection.
 		/// _Holiday is a static dictionary.
 		/// </summary>
@@ -159,8 +155,7 @@ namespace TalriTia {
 		/// all the static objects
 		/// </summary>
 		static Holidays() {
-			// The dictionary holds only the current year's dates; Easter entries in it are
-			// therefore for that year.
+			// The dictionary holds only the fixed dates, validated against the current year.
 			int Y = DateTime.Now.Year;
 			_Holidays = new Dictionary<MonthDayKey, List<string>> ();
 			_EastersMondays = new Dictionary<int, MonthDayKey> ();
@@ -350,9 +345,11 @@ namespace TalriTia {
 		public static Dictionary<MonthDayKey, List<String>> GetHolidays(DateTime dateStart, DateTime dateEnd) {
 			Dictionary<MonthDayKey, List<String>> Result = new Dictionary<MonthDayKey, List<String>>();
 			for (int i = dateStart.Year; i <= dateEnd.Year; i++) {
-				// With more than one year the second call adds the same fixed dates again, so Add
-				// throws on a duplicate key.
-				AddHoliInDictionary (i, Result);
+				// Each year's dates are merged in, so the fixed dates and any name appear once.
+				foreach (KeyValuePair<MonthDayKey, List<String>> p in GetHolidays(i)) {
+					if (!Result.ContainsKey(p.Key)) Result.Add(p.Key, p.Value);
+					else foreach (String n in p.Value) if (!Result[p.Key].Contains(n)) Result[p.Key].Add(n);
+				}
 			}
 			return Result;
 		}
@@ -366,6 +363,10 @@ namespace TalriTia {
 		public static Dictionary<MonthDayKey, List<String>> GetHolidays(int year) {
 			Dictionary<MonthDayKey, List<String>> Result = new Dictionary<MonthDayKey, List<String>>();
 			AddHoliInDictionary (year, Result);
+			// Easter dates go through the merging helpers because they can coincide with a date
+			// already present.
+			AddEasterMondayInDictionary (year, Result);
+			AddEasterInDictionary (year, Result);
 			return Result;
 		}
 	}//Classe Holidays
