@@ -110,15 +110,13 @@ namespace TalriTia
 				if (p.FindText(paramName, true))
 				{
 					int start = p.Start;
-					// The parameter must be the last one and end with ';'. Without a trailing
-					// semicolon this throws instead of removing it.
 					if (p.SkipText(paramName, true)
-						&& p.SkipChar('=') && p.FindChar(';'))
+						&& p.SkipChar('='))
 					{
 						// end is just past the ';', so the separator is removed with the
 						// parameter. For "Provider=X;Data Source=Y;" the result is "Data
-						// Source=Y;".
-						int end = p.Start + 1;
+						// Source=Y;". A last parameter without ';' runs to the end.
+						int end = p.FindChar(';') ? p.Start + 1 : connectionString.Length;
 						res = connectionString.Substring(0, start) + connectionString.Substring(end);
 					}
 					else
