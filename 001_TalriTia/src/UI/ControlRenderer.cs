@@ -88,7 +88,13 @@ namespace TalriTia.UI
 					foreach (ComboBoxState state in states)
 					{
 						int dy = (int)state;
-						ComboBoxRenderer.DrawDropDownButton(g, new Rectangle(new Point(0, dy * _ComboBoxCache.Size.Height), _ComboBoxCache.Size), state);
+						Rectangle r = new Rectangle(new Point(0, dy * _ComboBoxCache.Size.Height), _ComboBoxCache.Size);
+						// ComboBoxRenderer throws without visual styles (always so under Mono); the
+						// classic button is drawn then.
+						if (ComboBoxRenderer.IsSupported)
+							ComboBoxRenderer.DrawDropDownButton(g, r, state);
+						else
+							ControlPaint.DrawComboButton(g, r, state == ComboBoxState.Pressed ? ButtonState.Pushed : state == ComboBoxState.Disabled ? ButtonState.Inactive : ButtonState.Normal);
 					}
 				}
 			}

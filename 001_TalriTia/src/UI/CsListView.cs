@@ -1353,6 +1353,10 @@ namespace TalriTia.UI {
                // г) высота всей строки
                r.Height = maxCellHeight;
             }
+            else {
+               // A known height is kept, so the cells are drawn at it and it is returned.
+               maxCellHeight = r.Height;
+            }
             if ( !measure ) {
                // else сама отрисовка
                r2 = new Rectangle( 0, r.Top, PaList.ClientRectangle.Width, maxCellHeight );
@@ -1547,6 +1551,8 @@ namespace TalriTia.UI {
                }
                int itemIdx = SbVert.Value;
                int vrIdx = 0;
+               // Rows past the last one painted now, or all of them when no item is left, are gone.
+               _VisibleRows.Count = 0;
                while ( itemIdx < _ItemCount ) {
                   RowInfo tmpRowInfo = _VisibleRows[ vrIdx ];
                   RowInfo rowInfo = new RowInfo( tmpRowInfo );
@@ -2082,8 +2088,9 @@ namespace TalriTia.UI {
          bool capture = false;
          bool update = false;
          // Check boxes and radio buttons only record the press here; their value changes on mouse
-         // up. Capture makes that mouse up arrive even if it happens outside the list.
-         if ( _MouseDown.InCellObject ) {
+         // up. Capture makes that mouse up arrive even if it happens outside the list. Objects in
+         // the header (the sort arrow) belong to no item.
+         if ( _MouseDown.InCellObject && _MouseDown.RowType == RowType.Row ) {
             ColInfo ci = _Columns[ _MouseDown.ColIndex ];
             if ( _MouseDown.RowInfo.Enabled && ci.CellInfo.Enabled ) {
                switch ( ci.Type ) {
@@ -2120,7 +2127,7 @@ namespace TalriTia.UI {
          }
          // The value toggles only when the button is released over the same object it went down
          // on. Releasing elsewhere cancels the press.
-         if ( _Mouse.IsSameObject( _MouseDown ) ) {
+         if ( _Mouse.IsSameObject( _MouseDown ) && _MouseDown.RowType == RowType.Row ) {
             ColInfo ci = _Columns[ _MouseDown.ColIndex ];
             switch ( ci.Type ) {
                case ColContentType.CheckBox:

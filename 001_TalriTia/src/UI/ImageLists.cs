@@ -49,8 +49,8 @@ namespace TalriTia.UI {
 							int offsetTgt = 0;
 							for (int i1 = 0; i1 < c1; i1++) {
 								for (int i2 = 0; i2 < c2; i2++) {
-									// The rectangle is always filled at x = 0, not at offsetTgt.
-									gTgt.FillRectangle(brushClear, 0, 0, w, h);
+									// Each cell is cleared before its two images are drawn.
+									gTgt.FillRectangle(brushClear, offsetTgt, 0, w, h);
 									// The image drawn last ends up on top.
 									if (il1_over_il2) {
 										il2.Draw(gTgt, offsetTgt, 0, i2);
