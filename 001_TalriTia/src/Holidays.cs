@@ -155,7 +155,7 @@ namespace TalriTia {
 		/// all the static objects
 		/// </summary>
 		static Holidays() {
-			// The dictionary holds only the fixed dates, validated against the current year.
+			// The dictionary holds only the fixed dates; Easter is worked out per year.
 			int Y = DateTime.Now.Year;
 			_Holidays = new Dictionary<MonthDayKey, List<string>> ();
 			_EastersMondays = new Dictionary<int, MonthDayKey> ();
