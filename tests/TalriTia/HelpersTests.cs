@@ -156,7 +156,7 @@ namespace Tests.TalriTia
 		}
 
 		[Fact]
-		public void NValByteSourceTimeouts()
+		public void NValIsNullUntilAValueIsWritten()
 		{
 			NVal<int> n = 5;
 			Assert.Equal(5, (int)n);
@@ -168,7 +168,11 @@ namespace Tests.TalriTia
 			Assert.Throws<Exception>(() => n.IsNull = false);
 			n.IsNull = true;
 			Assert.True(new NVal<int>(n).IsNull);
+		}
 
+		[Fact]
+		public void ByteSourceFromBytesAndStrings()
+		{
 			ByteSourceBase b = new byte[] { 1, 2, 3 }, s = "a\u0142";
 			var buf = new byte[4];
 			b.CopyTo(buf, 1, 1, 2);
@@ -176,7 +180,11 @@ namespace Tests.TalriTia
 			Assert.Equal(new byte[] { 0x42, 2, 3, 0 }, buf);
 			Assert.Equal(3, b.GetCount()); Assert.Equal(2, s.GetCount()); Assert.Equal((byte)'a', s[0]);
 			Assert.Equal(0, ((ByteSourceBase)(string)null).GetCount());
+		}
 
+		[Fact]
+		public void TimeoutsCheckElapsedTime()
+		{
 			DateTime t0 = new DateTime(2024, 1, 1);
 			Assert.True(Timeouts.CheckSec(t0, t0.AddSeconds(2), 1.5));
 			Assert.False(Timeouts.CheckSec(t0, t0.AddSeconds(1), 2));
