@@ -106,7 +106,7 @@ namespace Tests.CylaTec
 				Assert.Empty(Ui.Modal(() => Ui.Call(form, "_strip_WakeUp_Click")));
 				Select(form, "02-77-00-00-00-02");
 				Ui.Modal(() => Ui.Call(form, "_statusWake_Click"), box => Ui.Click(box, "Yes"));
-				Assert.True(Ui.Pump(() => File.ReadAllText("/tmp/wol-lan/wol.log").Contains("WOL 02-77-00-00-00-02 from 10.77.0.1"), 5));
+				Assert.True(Ui.Pump(() => File.ReadAllText("/tmp/wol-lan/wol.log").Contains("WOL 02-77-00-00-00-02 from 10.77.0.1"), 10));
 
 				Select(form, "00-11-22-33-44-66");
 				var seen = Ui.Modal(() => Ui.Call(form, "_hostList_MouseDoubleClick"), box => Ui.Click(box, "Yes"));

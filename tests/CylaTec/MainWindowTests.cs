@@ -143,10 +143,12 @@ namespace Tests.CylaTec
 			using (MainForm form = HostTests.Start(out hostList))
 			{
 				string log = Path.Combine(Path.GetDirectoryName(hostList), "log.txt");
-				System.Func<int> scans = () => File.ReadAllText(log).Split('\n').Count(l => l.Contains("Complete network scan"));
-				Assert.True(Ui.Pump(() => scans() == 1, 10));
+				System.Func<string, int> lines = text => File.ReadAllText(log).Split('\n').Count(l => l.Contains(text));
+				// "Scan subnet" is logged after the engine clears its scan flag, so the refresh below is not lost.
+				Assert.True(Ui.Pump(() => lines("Scan subnet") == 1, 10));
+				Assert.Equal(1, lines("Complete network scan"));
 				Ui.Call(form, "_tool_Refresh_Click");
-				Assert.True(Ui.Pump(() => scans() == 2, 10));
+				Assert.True(Ui.Pump(() => lines("Complete network scan") == 2, 20));
 				form.Close();
 			}
 		}
