@@ -85,14 +85,22 @@ namespace Tests.CsWolPing
 		{
 			PingSocketCollection engine = new PingSocketCollection(null, 1);
 			engine.AutoResolveName = true;
-			engine.AddSubnet(IPAddress.Parse("10.77.0.2"), 31, true);
 			engine.Start();
 			try
 			{
-				HostStateComplete lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2") != null && Host(l, "10.77.0.2").Power == HostPower.On), "10.77.0.2");
-				Assert.NotNull(lan);
+				// The resolver names only hosts still Indeterminate, and the status monitor may take
+				// the host table first and end that state: the subnet is added again until the
+				// resolver was first.
+				HostStateComplete lan = null;
+				for (int i = 0; i < 5 && (lan == null || lan.HostName == null); i++)
+				{
+					engine.ClearSubnets();
+					engine.AddSubnet(IPAddress.Parse("10.77.0.2"), 31, true);
+					lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2") != null), "10.77.0.2");
+				}
+				Assert.Equal("lanhost", lan?.HostName);
+				lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2").Power == HostPower.On), "10.77.0.2");
 				Assert.Equal(HostPower.On, lan.Power);
-				Assert.Equal("lanhost", lan.HostName);
 			}
 			finally
 			{
