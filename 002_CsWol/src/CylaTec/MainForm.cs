@@ -103,7 +103,10 @@ namespace CylaTec
                             // Checked again because the stop flag may have been set during the
                             // sleep. Skipping Invoke then avoids waiting on a UI thread that is
                             // closing the form.
-                            if (!_threadStop)
+                            // Mono reports InvokeRequired false until the form is fully
+                            // created, and Invoke would then run FillList on this thread, racing
+                            // with the UI thread: that pass is skipped.
+                            if (!_threadStop && InvokeRequired)
                             {
                                 // FillList touches the ListView, so it must run on the UI thread.
                                 // Invoke blocks this thread until it finishes.
