@@ -105,10 +105,11 @@ namespace TalriTia
 			if (!String.IsNullOrEmpty(connectionString) && !String.IsNullOrEmpty(paramName))
 			{
 				Parser p = new Parser(connectionString);
-				// The name is matched anywhere in the string, so a name that occurs inside another
-				// key or value is also found.
-				if (p.FindText(paramName, true))
+				// The name is matched only where a parameter starts: at the start of the string or
+				// after a ';', with spaces allowed before it.
+				do
 				{
+					p.SkipBlanks();
 					int start = p.Start;
 					if (p.SkipText(paramName, true)
 						&& p.SkipChar('='))
@@ -118,10 +119,9 @@ namespace TalriTia
 						// Source=Y;". A last parameter without ';' runs to the end.
 						int end = p.FindChar(';') ? p.Start + 1 : connectionString.Length;
 						res = connectionString.Substring(0, start) + connectionString.Substring(end);
+						break;
 					}
-					else
-						throw new Exception("Internal error: parsing a Connection String");
-				}
+				} while (p.FindChar(';') && p.SkipChar(';'));
 			}
 			return res;
 		}

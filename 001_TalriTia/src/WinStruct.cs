@@ -255,7 +255,6 @@ namespace TalriTia {
 							}
 							if (lineStart < rowLen) sb.Append(row.Substring(lineStart, rowLen - lineStart));
 						}
-						else sb.Append("\r\n");
 					}
 				}
 			}

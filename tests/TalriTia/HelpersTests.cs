@@ -76,6 +76,7 @@ namespace Tests.TalriTia
 			var p = new WrapTextParams(10, '"', "");
 			Assert.Equal("aa bb\r\ncccccccccccccccc\r\ndd", Helpers.StrWrapText("aa bb cccccccccccccccc dd", p));
 			Assert.Equal("aa,\r\n\"b b b b b\"\r\nc", Helpers.StrWrapText("aa,\"b b b b b\" c", p));
+			Assert.Equal("ab\r\n\r\ncd", Helpers.StrWrapText("ab\n\ncd", new WrapTextParams(40, '"', "")));
 		}
 
 		[Fact]

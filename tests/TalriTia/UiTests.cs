@@ -221,7 +221,12 @@ namespace Tests.TalriTia
 			}
 		}
 
-		class Host { public string Name; public int Val; }
+		class Host
+		{
+			public string Name; public int Val;
+			public override bool Equals(object o) { return o is Host h && h.Name == Name; }
+			public override int GetHashCode() { return Name.GetHashCode(); }
+		}
 
 		[Fact]
 		public void UpdatableListViewUpdatesSortsAndSelects()
@@ -242,6 +247,10 @@ namespace Tests.TalriTia
 				a.Val = 9;
 				lv.UpdateItem(a);
 				Assert.Equal("a9", lv.GetLvItem(a).Text + lv.GetLvItem(a).SubItems[1].Text);
+				Host fresh = new Host { Name = "a", Val = 7 };
+				lv.UpdateItem(fresh);
+				Assert.Equal("a7", lv.GetLvItem(a).Text + lv.GetLvItem(a).SubItems[1].Text);
+				Assert.Same(fresh, lv.GetItem(lv.GetLvItem(a)));
 				lv.SetItems(new[] { c, a });
 				Assert.Equal("a9c1", names());
 				Assert.Null(lv.GetLvItem(b));

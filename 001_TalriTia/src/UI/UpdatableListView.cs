@@ -281,8 +281,10 @@ namespace TalriTia.UI
 			if (_Items.Contains(key, item))
 			{
 				_Items.Set(key, item);
-				// tag is neved NULL - it is maintained by this class.
-				UpdateItem(_Items.GetTag(key, item));
+				// The row's Tag takes the new object, as in SetItems, so the row shows its values.
+				ListViewItem lvItem = _Items.GetTag(key, item);
+				lvItem.Tag = item;
+				UpdateItem(lvItem);
 			}
 		}
 		// Re-sorts listview, or sets the sorter, if the sorter is not initialiazed
