@@ -50,12 +50,28 @@ namespace CsWolPing
 			this._socket.SendTo(packet, ep);
 		}
 
+		/// <summary>
+		/// Closes the socket, which ends the receive thread.
+		/// </summary>
+		public void Close()
+		{
+			this._socket.Close();
+		}
+
 		private void Receive()
 		{
 			byte[] buffer = new byte[65536];
 			while (true)
 			{
-				int len = this._socket.Receive(buffer);
+				int len;
+				try
+				{
+					len = this._socket.Receive(buffer);
+				}
+				catch (Exception ex) when (ex is SocketException || ex is ObjectDisposedException)
+				{
+					return;
+				}
 				IPPacket packet = new IPPacket(buffer, len);
 				bool pingResponse = packet.Protocol == (byte)ProtocolType.Icmp && packet.Data.Length > 0 && packet.Data[0] == 0;
 				if (onRecivedSome != null)

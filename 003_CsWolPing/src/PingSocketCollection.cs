@@ -266,6 +266,10 @@ namespace CsWolPing
             {
                 this._tMonitorStatus.Abort();
             }
+            foreach (PingSocket ps in this)
+            {
+                ps.Close();
+            }
             if (this._log != null)
             {
                 this._log.LogString((uint)LogTypes.Always, "Ping engine stopped");

@@ -1,5 +1,9 @@
 using System.IO;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Threading;
 using System.Windows.Forms;
+using CsWolPing;
 using CylaTec;
 using Xunit;
 
@@ -11,12 +15,21 @@ namespace Tests.CylaTec
 		public void FirstStartWritesSettingsAndLaterStartsReadThem()
 		{
 			string dir = Ui.NewDataHome();
+			PingSocketCollection engine;
 			using (MainForm form = new MainForm())
 			{
 				form.Show();
 				Assert.Equal("Current subnet: 10.77.0.0/24", Ui.Get<ToolStripLabel>(form, "_labCurrentSubnet").Text);
+				engine = Ui.Get<PingSocketCollection>(form, "_pingSocket");
 				form.Close();
 			}
+			// closing stopped the engine's receive threads: its sockets take no more packets
+			int received = 0;
+			foreach (PingSocket ps in engine)
+				ps.onRecivedSome += (packet, sender, pingResponse) => received++;
+			Assert.Equal(IPStatus.Success, new Ping().Send(IPAddress.Parse("10.77.0.2"), 3000).Status);
+			Thread.Sleep(500);
+			Assert.Equal(0, received);
 			string settings = File.ReadAllText(Path.Combine(dir, "settings.xml"));
 			Assert.Contains("<IPAddress>10.77.0.0</IPAddress>", settings);
 			Assert.Contains("<PingHostInterval>0</PingHostInterval>", settings);
