@@ -50,7 +50,14 @@ namespace Tests.CsWolPing
 		public void GetAdaptersListsWol0AndSkipsLoopbackOnRequest()
 		{
 			byte[] mac = File.ReadAllText("/sys/class/net/wol0/address").Trim().Split(':').Select(h => Convert.ToByte(h, 16)).Concat(new byte[2]).ToArray();
+			// Sends until wol0's out counter, as the stand-in reads it (32 bits), is past 2^31.
+			Func<long> sent = () => long.Parse(File.ReadAllText("/sys/class/net/wol0/statistics/tx_bytes")) % (1L << 32);
+			using (UdpClient u = new UdpClient())
+				while (sent() < 1L << 31)
+					for (int i = 0; i < 1000; i++) u.Send(new byte[60000], 60000, new IPEndPoint(Host, 7));
+			long before = sent();
 			Arp.IFROW_HELPER wol0 = Assert.Single(Arp.GetAdapters(true));
+			Assert.InRange(wol0.OutOctets, before, sent());
 			Assert.Equal("wol0", wol0.Name);
 			Assert.Equal(int.Parse(File.ReadAllText("/sys/class/net/wol0/ifindex")), wol0.Index);
 			Assert.Equal(Encoding.ASCII.GetString(mac), wol0.PhysAddr);
