@@ -156,11 +156,19 @@ namespace CsWolPing
 			List<string> names = new List<string>();
 			IPHostEntry inet = null;
 
-			// Each lookup throws if an address cannot be resolved, which ends the whole method.
+			// An address that cannot be resolved stands as its own IP text.
 			foreach(IPAddress ip in _ips)
 			{
-				inet = System.Net.Dns.GetHostEntry(ip);
-				names.Add(inet.HostName);
+				try
+				{
+					inet = System.Net.Dns.GetHostEntry(ip);
+					names.Add(inet.HostName);
+				}
+				catch (Exception x)
+				{
+					System.Diagnostics.Trace.WriteLine(x.Message);
+					names.Add(ip.ToString());
+				}
 			}
             
 			bool resolved = false;

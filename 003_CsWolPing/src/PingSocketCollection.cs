@@ -596,14 +596,22 @@ namespace CsWolPing
                                     IPAddress[] ks = this._hosts.Keys.ToArray<IPAddress>();
                                     for (int i = 0; i < ks.Length; i++)
                                     {
-                                        // Only hosts still Indeterminate and without a name are
-                                        // looked up. Dns.GetHostEntry is called while the _hosts
+                                        // Only hosts still Indeterminate or On and without a name
+                                        // are looked up. Dns.GetHostEntry is called while the _hosts
                                         // lock is held, so a slow lookup blocks the other threads.
-                                        if (this._hosts[ks[i]].Power==HostPower.Indeterminate && string.IsNullOrEmpty(this._hosts[ks[i]].HostName))
+                                        if (this._hosts[ks[i]].Power!=HostPower.Off && string.IsNullOrEmpty(this._hosts[ks[i]].HostName))
                                         {
-                                            // If a lookup throws, the rest of this pass is dropped
-                                            // and starts again a second later.
-                                            IPHostEntry p = Dns.GetHostEntry(ks[i]);
+                                            // A failed lookup skips this host until the next pass.
+                                            IPHostEntry p = null;
+                                            try
+                                            {
+                                                p = Dns.GetHostEntry(ks[i]);
+                                            }
+                                            catch (Exception x)
+                                            {
+                                                Trace.WriteLine(x.Message);
+                                                continue;
+                                            }
                                             this._hosts[ks[i]].HostName = p.HostName;
                                             // Each resolved name gets the next number from
                                             // _progressive, so HostList can return only the

@@ -68,7 +68,9 @@ namespace Tests.CsWolPing
 			Assert.True(a.IsInsideSubnet(new Subnet(IPAddress.Parse("10.77.0.0"), 24, true)));
 			Assert.False(a.IsInsideSubnet(new Subnet(IPAddress.Parse("10.77.1.0"), 24, true)));
 
-			// lanhost comes from /etc/netns/wol-pc/hosts: the tests run inside wol-pc.
+			// lanhost comes from /etc/netns/wol-pc/hosts: the tests run inside wol-pc. The network
+			// address 10.77.0.0 has no name, and an address without one stands as its IP text.
+			a.IPS.Insert(0, IPAddress.Parse("10.77.0.0"));
 			a.ResolveHostName();
 			Assert.Equal("lanhost", a.HostName);
 
@@ -80,6 +82,8 @@ namespace Tests.CsWolPing
 			Assert.Equal(a.GetHashCode(), b.GetHashCode());
 			Assert.NotEqual(a, c);
 			Assert.False(a.Equals(new HostState(Mac, HostPower.On, 0, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, null)));
+			b.ResolveHostName();
+			Assert.Equal("10.77.0.3", b.HostName);
 		}
 
 		[Fact]

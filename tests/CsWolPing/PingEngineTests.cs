@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -79,32 +80,28 @@ namespace Tests.CsWolPing
 		}
 
 		// 10.77.0.2/31 holds lanhost alone, and the sweep skips both ends of a range: lanhost is
-		// reached only by the per-host pings, and named by the resolver.
+		// reached only by the per-host pings. 10.77.0.0, added to this machine for the test, is On
+		// and has no name, and comes first in the host table. Names are asked for once both are On.
 		[Fact]
 		public void EnginePingsEachHostAndResolvesNames()
 		{
+			Process.Start("ip", "addr add 10.77.0.0/32 dev wol0").WaitForExit();
 			PingSocketCollection engine = new PingSocketCollection(null, 1);
-			engine.AutoResolveName = true;
-			engine.Start();
 			try
 			{
-				// The resolver names only hosts still Indeterminate, and the status monitor may take
-				// the host table first and end that state: the subnet is added again until the
-				// resolver was first.
-				HostStateComplete lan = null;
-				for (int i = 0; i < 5 && (lan == null || lan.HostName == null); i++)
-				{
-					engine.ClearSubnets();
-					engine.AddSubnet(IPAddress.Parse("10.77.0.2"), 31, true);
-					lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2") != null), "10.77.0.2");
-				}
-				Assert.Equal("lanhost", lan?.HostName);
-				lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2").Power == HostPower.On), "10.77.0.2");
-				Assert.Equal(HostPower.On, lan.Power);
+				engine.AddSubnet(IPAddress.Parse("10.77.0.0"), 31, true);
+				engine.AddSubnet(IPAddress.Parse("10.77.0.2"), 31, true);
+				engine.Start();
+				Dictionary<string, HostStateComplete> hosts = WaitFor(engine, l => Host(l, "10.77.0.0")?.Power == HostPower.On && Host(l, "10.77.0.2")?.Power == HostPower.On);
+				Assert.Equal(HostPower.On, Host(hosts, "10.77.0.0")?.Power);
+				Assert.Equal(HostPower.On, Host(hosts, "10.77.0.2")?.Power);
+				engine.AutoResolveName = true;
+				Assert.Equal("lanhost", Host(WaitFor(engine, l => Host(l, "10.77.0.2").HostName != null), "10.77.0.2").HostName);
 			}
 			finally
 			{
 				engine.Stop();
+				Process.Start("ip", "addr del 10.77.0.0/32 dev wol0").WaitForExit();
 			}
 		}
 
