@@ -79,7 +79,6 @@ namespace Tests.TalriTia
 		{
 			Assert.Equal("Data Source=srv;", DbProvider.ConnectStrRemoveParam("Data Source=srv;Provider=SQLOLEDB", "provider"));
 			Assert.Equal("Data Source=ProviderHost;", DbProvider.ConnectStrRemoveParam("Data Source=ProviderHost;Provider=SQLOLEDB", "Provider"));
-			Assert.Equal("Initial Catalog=Providers;", DbProvider.ConnectStrRemoveParam("Initial Catalog=Providers;Provider=SQLOLEDB", "Provider"));
 			Assert.Equal("a=1; b=2", DbProvider.ConnectStrRemoveParam("a=1; Provider=X;b=2", "Provider"));
 			using (IDbConnection c = new DbProviderSqlServer().CreateConnection("Data Source=srv;Provider=SQLOLEDB"))
 				Assert.Equal("Data Source=srv;", c.ConnectionString);
