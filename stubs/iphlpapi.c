@@ -5,7 +5,6 @@
  * libiphlpapi.so; CsWolPing.dll.config maps the DLL names to it. */
 #include <stdio.h>
 #include <stdint.h>
-#include <stddef.h>
 #include <stdlib.h>
 #include <string.h>
 #include <errno.h>
@@ -41,13 +40,11 @@ typedef struct {
 	uint32_t dwAddr, dwType;
 } MIB_IPNETROW;
 
-/* Arp.cs marshals MIB_IPNETTABLE as { int; IntPtr } and reads the rows from the offset of the
- * IntPtr field, so they start at pointer alignment. */
+/* MIB_IPNETTABLE: a DWORD count, then the rows. */
 typedef struct {
 	uint32_t dwNumEntries;
-	void *table;
 } MIB_IPNETTABLE;
-#define ROWS offsetof(MIB_IPNETTABLE, table)
+#define ROWS 4
 
 static int parse_mac(const char *s, unsigned char *mac)
 {
@@ -90,8 +87,8 @@ unsigned int GetIpNetTable(MIB_IPNETTABLE *t, uint32_t *size, int order)
 	int max = t && *size > ROWS ? (*size - ROWS) / sizeof(MIB_IPNETROW) : 0;
 	int n = read_arp(t ? (MIB_IPNETROW *)((char *)t + ROWS) : NULL, max);
 	uint32_t need = ROWS + n * sizeof(MIB_IPNETROW);
-	if (need < sizeof(MIB_IPNETTABLE))
-		need = sizeof(MIB_IPNETTABLE);
+	if (need < 2 * sizeof(void *))	/* Arp.cs marshals the head as { int; IntPtr } */
+		need = 2 * sizeof(void *);
 	if (!t || *size < need) {
 		*size = need;
 		return ERROR_INSUFFICIENT_BUFFER;

@@ -141,13 +141,16 @@ namespace CsWolPing
 			ret = new List<IFROW_HELPER>(count);
 			byte eth_count =	(byte)count;
 
-			// Interfaces are queried by index 1 to count, which assumes indexes are contiguous
-			// from 1.
-			for(byte i=1;i<=eth_count;i++)
+			// Interfaces are queried by the index that each row of the table holds, as indexes
+			// need not be contiguous; one that GetIfEntry can't read is left out.
+			int rowSize = Marshal.SizeOf(typeof(MIB_IFROW));
+			int indexOffset = Marshal.OffsetOf(typeof(MIB_IFROW),"dwIndex").ToInt32();
+			for(int i=0;i<eth_count;i++)
 			{
 				fRow = new MIB_IFROW();
-				fRow.dwIndex = Convert.ToUInt32(i);
-				GetIfEntry(ref fRow);
+				fRow.dwIndex = BitConverter.ToUInt32(bTable, 4 + i*rowSize + indexOffset);
+				if(GetIfEntry(ref fRow) != ERROR_SUCCESS)
+					continue;
 				IFROW_HELPER ifr = PrivToPub(fRow);
 				if(IgnoreLoopBack)
 				{
@@ -172,7 +175,7 @@ namespace CsWolPing
 			ret.Mtu = Convert.ToInt32  (pri.dwMtu);
 			ret.Speed = pri.dwSpeed;
 			ret.PhysAddrLen = Convert.ToInt32(pri.dwPhysAddrLen);
-			ret.PhysAddr = System.Text.Encoding.ASCII.GetString(pri.bPhysAddr );
+			ret.PhysAddr = BitConverter.ToString(pri.bPhysAddr,0,Convert.ToInt32(pri.dwPhysAddrLen));
 			ret.AdminStatus = Convert.ToInt32(pri.dwAdminStatus);
 			ret.OperStatus = Convert.ToInt32(pri.dwOperStatus);
 			ret.LastChange = Convert.ToInt32(pri.dwLastChange);
@@ -232,9 +235,9 @@ namespace CsWolPing
 
 				IpToMacAddress[] MatAdd = new IpToMacAddress[mibTable.dwNumEntries];
 
-				// Rows start at the offset of the table field, not at a fixed four bytes, so the
-				// padding chosen by the marshaller for this process's pointer size is respected.
-				IntPtr p = (IntPtr)(buffer.ToInt64()+Marshal.OffsetOf(typeof(MIB_IPNETTABLE),"table").ToInt64());
+				// Rows start right after the four-byte entry count, whatever this process's pointer
+				// size.
+				IntPtr p = (IntPtr)(buffer.ToInt64()+sizeof(int));
 				int rowSize = Marshal.SizeOf(typeof(MIB_IPNETROW));
 				for(int i=0;i<mibTable.dwNumEntries;i++)
 				{

@@ -75,18 +75,16 @@ namespace CsWolPing
         }
 
         /// <summary>
-        /// Equality compares the raw MAC strings, and obj must be a MacAddressIps or the cast
-        /// throws. GetHashCode is reference-based, so two equal objects can have different hash
-        /// codes.
+        /// Equality compares the stored MAC strings; anything but a MacAddressIps is not equal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return string.Equals(this._macAddress, ((MacAddressIps)obj)._macAddress);
+            return obj is MacAddressIps && string.Equals(this._macAddress, ((MacAddressIps)obj)._macAddress);
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this._macAddress == null ? 0 : this._macAddress.GetHashCode();
         }
 
         public override string ToString()

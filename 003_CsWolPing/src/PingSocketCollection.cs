@@ -701,9 +701,10 @@ namespace CsWolPing
                                     if (hp != st)
                                     {
                                         this._hosts[ks[i]].Power = st;
-                                        // A power change also bumps Progressive, so incremental
-                                        // HostList calls pick it up.
-                                        this._hosts[ks[i]].Progressive++;
+                                        // A power change also takes the next number from
+                                        // _progressive, so incremental HostList calls pick it up.
+                                        this._progressive++;
+                                        this._hosts[ks[i]].Progressive = this._progressive;
                                         if (hp != st && this._log != null)
                                         {
                                             this._log.LogString((uint)LogTypes.Certain, "Host " + ks[i].ToString() + " " + hp.ToString() + " -> " + st.ToString());
@@ -750,7 +751,9 @@ namespace CsWolPing
 
             bool f;
             int i;
+            // _hosts is locked too, as FillIps adds to it while the worker threads run.
             lock (this._subnets)
+            lock (this._hosts)
             {
                 f = false;
                 for (i = 0; i < this._subnets.Count; i++)

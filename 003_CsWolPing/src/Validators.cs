@@ -32,19 +32,18 @@ namespace CsWolPing
 		public static bool IsValidMAC(string macAddress) 
 		{
 			bool ret = false;
-			// The patterns have no anchors, so any string that contains a MAC in one of the three
-			// forms passes.
-			Regex regex = new Regex( "([0-9a-fA-F][0-9a-fA-F]-){5}([0-9a-fA-F][0-9a-fA-F])",RegexOptions.IgnoreCase);
+			// The whole string, but for blanks around it, must be a MAC in one of the three forms.
+			Regex regex = new Regex( @"^\s*([0-9a-fA-F][0-9a-fA-F]-){5}([0-9a-fA-F][0-9a-fA-F])\s*$",RegexOptions.IgnoreCase);
 			ret = regex.IsMatch(macAddress);
 			if(!ret)
 			{
-				regex = new Regex( "([0-9a-fA-F][0-9a-fA-F]:){5}([0-9a-fA-F][0-9a-fA-F])",RegexOptions.IgnoreCase);
+				regex = new Regex( @"^\s*([0-9a-fA-F][0-9a-fA-F]:){5}([0-9a-fA-F][0-9a-fA-F])\s*$",RegexOptions.IgnoreCase);
 				ret = regex.IsMatch(macAddress);
 			}
 
 			if(!ret)
 			{
-				regex = new Regex( "([0-9a-fA-F][0-9a-fA-F]){5}([0-9a-fA-F][0-9a-fA-F])",RegexOptions.IgnoreCase);
+				regex = new Regex( @"^\s*([0-9a-fA-F][0-9a-fA-F]){5}([0-9a-fA-F][0-9a-fA-F])\s*$",RegexOptions.IgnoreCase);
 				ret = regex.IsMatch(macAddress);
 			}
 			return ret;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using CsWolPing;
 using Xunit;
@@ -49,7 +48,7 @@ namespace Tests.CsWolPing
 		[Fact]
 		public void GetAdaptersListsWol0AndSkipsLoopbackOnRequest()
 		{
-			byte[] mac = File.ReadAllText("/sys/class/net/wol0/address").Trim().Split(':').Select(h => Convert.ToByte(h, 16)).Concat(new byte[2]).ToArray();
+			string mac = File.ReadAllText("/sys/class/net/wol0/address").Trim().Replace(':', '-').ToUpper();
 			// Sends until wol0's out counter, as the stand-in reads it (32 bits), is past 2^31.
 			Func<long> sent = () => long.Parse(File.ReadAllText("/sys/class/net/wol0/statistics/tx_bytes")) % (1L << 32);
 			using (UdpClient u = new UdpClient())
@@ -60,8 +59,20 @@ namespace Tests.CsWolPing
 			Assert.InRange(wol0.OutOctets, before, sent());
 			Assert.Equal("wol0", wol0.Name);
 			Assert.Equal(int.Parse(File.ReadAllText("/sys/class/net/wol0/ifindex")), wol0.Index);
-			Assert.Equal(Encoding.ASCII.GetString(mac), wol0.PhysAddr);
+			Assert.Equal(mac, wol0.PhysAddr);
 			Assert.Equal(new[] { "lo", "wol0" }, Arp.GetAdapters(false).Select(a => a.Name).OrderBy(n => n));
+
+			// Interface indexes need not run from 1: a veth pair at 90 and 91 is listed, and no
+			// index that has no interface.
+			Process.Start("ip", "link add wolx index 90 type veth peer name woly index 91").WaitForExit();
+			try
+			{
+				Assert.Equal(new[] { "lo", "wol0", "wolx", "woly" }, Arp.GetAdapters(false).Select(a => a.Name).OrderBy(n => n));
+			}
+			finally
+			{
+				Process.Start("ip", "link del wolx").WaitForExit();
+			}
 		}
 	}
 }

@@ -20,6 +20,8 @@ namespace Tests.CsWolPing
 			Assert.True(Validators.IsValidMAC("00:11:22:aa:bb:cc"));
 			Assert.True(Validators.IsValidMAC("001122AABBCC"));
 			Assert.False(Validators.IsValidMAC("00-11-22-AA-BB"));
+			Assert.False(Validators.IsValidMAC("001122AABBCCDD"));
+			Assert.Null(Validators.AdjustMacAddress("x00:11:22:aa:bb:cc"));
 			Assert.Equal(Mac, Validators.AdjustMacAddress("00:11:22:aa:bb:cc"));
 			Assert.Equal(Mac, Validators.AdjustMacAddress("001122aabbcc"));
 			Assert.Null(Validators.AdjustMacAddress("not a mac"));

@@ -81,7 +81,8 @@ namespace Tests.CsWolPing
 
 		// 10.77.0.2/31 holds lanhost alone, and the sweep skips both ends of a range: lanhost is
 		// reached only by the per-host pings. 10.77.0.0, added to this machine for the test, is On
-		// and has no name, and comes first in the host table. Names are asked for once both are On.
+		// and has no name, and comes first in the host table. Names are asked for once both are On;
+		// a name found then is a change that HostList above the newest number reports.
 		[Fact]
 		public void EnginePingsEachHostAndResolvesNames()
 		{
@@ -95,8 +96,11 @@ namespace Tests.CsWolPing
 				Dictionary<string, HostStateComplete> hosts = WaitFor(engine, l => Host(l, "10.77.0.0")?.Power == HostPower.On && Host(l, "10.77.0.2")?.Power == HostPower.On);
 				Assert.Equal(HostPower.On, Host(hosts, "10.77.0.0")?.Power);
 				Assert.Equal(HostPower.On, Host(hosts, "10.77.0.2")?.Power);
+				uint top = hosts.Values.Max(h => h.Progressive);
 				engine.AutoResolveName = true;
-				Assert.Equal("lanhost", Host(WaitFor(engine, l => Host(l, "10.77.0.2").HostName != null), "10.77.0.2").HostName);
+				HostStateComplete lan = Host(WaitFor(engine, l => Host(l, "10.77.0.2").HostName != null), "10.77.0.2");
+				Assert.Equal("lanhost", lan.HostName);
+				Assert.Contains(lan.MacAdrr, engine.HostList(top, false).Keys);
 			}
 			finally
 			{
