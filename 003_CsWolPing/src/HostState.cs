@@ -123,6 +123,10 @@ namespace CsWolPing
 
 		public bool IsInsideSubnet(Subnet s)
 		{
+			// A host without a source interface is inside no subnet.
+			if(_sourceInterface == null)
+				return false;
+
 			// The interface address is converted to host order so it can be compared with the
 			// numeric bounds of the subnet.
 			long subNetwork = (long)(uint)IPAddress.HostToNetworkOrder((int)_sourceInterface.Address);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -20,7 +21,11 @@ namespace Tests.CylaTec
 		public void LiveListShowsLanHostOnAndGreysHostsOutsideTheSubnet()
 		{
 			string hostList;
-			using (MainForm form = HostTests.Start(out hostList, HostTests.Row("02-77-00-00-00-02", "10.77.0.255", "10.77.0.1"), HostTests.Row("02-78-00-00-00-09", "10.78.0.255", "10.78.0.1")))
+			MainForm started = null;
+			// a row without a source interface (an older hosts file) shows none, and the start goes on
+			Assert.Empty(Ui.Modal(() => started = HostTests.Start(out hostList, HostTests.Row("02-77-00-00-00-02", "10.77.0.255", "10.77.0.1"),
+				HostTests.Row("02-78-00-00-00-09", "10.78.0.255", "10.78.0.1"), HostTests.Row("02-79-00-00-00-09", "10.79.0.255", ""))));
+			using (MainForm form = started)
 			{
 				ListView list = Ui.Get<ListView>(form, "_hostList");
 				ListViewItem lan = null;
@@ -30,9 +35,12 @@ namespace Tests.CylaTec
 				Assert.NotEqual("", Cell(list, lan, "ColLastUpdate"));
 				Assert.Equal("10.77.0.1", Cell(list, lan, "ColSourceInterface"));
 				Assert.Equal(System.Drawing.Color.Black, lan.ForeColor);
-				ListViewItem other = list.Items.Cast<ListViewItem>().Single(i => i != lan);
+				ListViewItem other = list.Items.Cast<ListViewItem>().Single(i => Cell(list, i, "ColMACAddr") == "02-78-00-00-00-09");
 				Assert.Equal("N/A", Cell(list, other, "ColStatus"));
 				Assert.Equal(System.Drawing.Color.Silver, other.ForeColor);
+				ListViewItem old = list.Items.Cast<ListViewItem>().Single(i => Cell(list, i, "ColMACAddr") == "02-79-00-00-00-09");
+				Assert.Equal("", Cell(list, old, "ColSourceInterface"));
+				Assert.Equal(System.Drawing.Color.Silver, old.ForeColor);
 				form.Close();
 			}
 		}
@@ -41,35 +49,47 @@ namespace Tests.CylaTec
 		public void HostDetectionAddsCheckedHostsAndWarnsWhenNothingIsNew()
 		{
 			string hostList;
-			using (MainForm form = HostTests.Start(out hostList))
+			// a second address of this machine, on a /23: chosen as a row's interface, it gives that
+			// row the /23's broadcast address
+			Process.Start("ip", "addr add 10.79.0.1/23 dev wol0").WaitForExit();
+			try
 			{
-				PingSocketCollection engine = Ui.Get<PingSocketCollection>(form, "_pingSocket");
-				Assert.True(Ui.Pump(() => engine.HostList(0, false).ContainsKey("02-77-00-00-00-02"), 40));
-				List<bool> checks = new List<bool>();
-				string name = null;
-				Ui.Modal(() => Ui.Call(form, "_tool_NetworkScan_Click"), f =>
+				using (MainForm form = HostTests.Start(out hostList))
 				{
-					BindingSource rows = Ui.Get<BindingSource>(f, "hostStateCompleteDataGridItemBindingSource");
-					Ui.Call(f, "_btn_ResolveNames_Click");
-					HostStateCompleteDataGridItem lan = rows.Cast<HostStateCompleteDataGridItem>().Single(i => i.MAC == "02-77-00-00-00-02");
-					name = lan.HostName;
-					Ui.Call(f, "unseleToolStripMenuItem_Click");
-					checks.Add(lan.Add);
-					Ui.Call(f, "invertSelectionToolStripMenuItem_Click");
-					checks.Add(lan.Add);
-					Ui.Call(f, "unseleToolStripMenuItem_Click");
-					Ui.Call(f, "selectAllToolStripMenuItem_Click");
-					checks.Add(lan.Add);
-					Ui.Click(f, "Add cheked");
-				});
-				Assert.Equal("lanhost", name);
-				Assert.Equal(new[] { false, true, true }, checks);
-				string stored = File.ReadAllText(hostList);
-				Assert.Contains("<BrodcastAddr>10.77.0.255</BrodcastAddr><MacAddr>02-77-00-00-00-02</MacAddr><HostName>lanhost</HostName>", stored.Replace("\n", "").Replace(" ", ""));
-				Assert.Contains("<SourceInterface>10.77.0.1</SourceInterface>", stored);
+					PingSocketCollection engine = Ui.Get<PingSocketCollection>(form, "_pingSocket");
+					Assert.True(Ui.Pump(() => engine.HostList(0, false).ContainsKey("02-77-00-00-00-02"), 40));
+					List<bool> checks = new List<bool>();
+					string name = null;
+					Ui.Modal(() => Ui.Call(form, "_tool_NetworkScan_Click"), f =>
+					{
+						BindingSource rows = Ui.Get<BindingSource>(f, "hostStateCompleteDataGridItemBindingSource");
+						Ui.Call(f, "_btn_ResolveNames_Click");
+						HostStateCompleteDataGridItem lan = rows.Cast<HostStateCompleteDataGridItem>().Single(i => i.MAC == "02-77-00-00-00-02");
+						name = lan.HostName;
+						Ui.Call(f, "unseleToolStripMenuItem_Click");
+						checks.Add(lan.Add);
+						Ui.Call(f, "invertSelectionToolStripMenuItem_Click");
+						checks.Add(lan.Add);
+						Ui.Call(f, "unseleToolStripMenuItem_Click");
+						Ui.Call(f, "selectAllToolStripMenuItem_Click");
+						checks.Add(lan.Add);
+						rows.Cast<HostStateCompleteDataGridItem>().Single(i => i.MAC == "02-77-00-00-00-01").SourceInterface = "10.79.0.1";
+						Ui.Click(f, "Add cheked");
+					});
+					Assert.Equal("lanhost", name);
+					Assert.Equal(new[] { false, true, true }, checks);
+					string stored = File.ReadAllText(hostList);
+					Assert.Contains("<BrodcastAddr>10.77.0.255</BrodcastAddr><MacAddr>02-77-00-00-00-02</MacAddr><HostName>lanhost</HostName>", stored.Replace("\n", "").Replace(" ", ""));
+					Assert.Contains("<SourceInterface>10.77.0.1</SourceInterface>", stored);
+					Assert.Contains("<BrodcastAddr>10.79.1.255</BrodcastAddr><MacAddr>02-77-00-00-00-01</MacAddr>", stored.Replace("\n", "").Replace(" ", ""));
 
-				Assert.Equal(new[] { "No new host" }, Ui.Modal(() => Ui.Call(form, "_tool_NetworkScan_Click")));
-				form.Close();
+					Assert.Equal(new[] { "No new host" }, Ui.Modal(() => Ui.Call(form, "_tool_NetworkScan_Click")));
+					form.Close();
+				}
+			}
+			finally
+			{
+				Process.Start("ip", "addr del 10.79.0.1/23 dev wol0").WaitForExit();
 			}
 		}
 

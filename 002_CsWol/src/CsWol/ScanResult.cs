@@ -59,9 +59,24 @@ namespace CsWol
                         IPAddress mask = IPAddress.None;
                         IPAddress ip4Broadcast = IPAddress.None;
 
-                        // The prefix length is always 24, whatever mask the chosen interface
-                        // really has.
-                        Validators.GetIpRange(ip.GetAddressBytes(), 24, out mask, out ip4Broadcast);
+                        // The prefix length is that of the chosen interface's own mask (24 for an
+                        // interface that is gone).
+                        int fixedBit = 24;
+                        foreach (UnicastIPAddressInformation info in _allIps)
+                        {
+                            if (info.Address.Equals(ip))
+                            {
+                                fixedBit = 0;
+                                foreach (byte b in info.IPv4Mask.GetAddressBytes())
+                                {
+                                    for (int bit = 0x80; (b & bit) != 0; bit >>= 1)
+                                    {
+                                        fixedBit++;
+                                    }
+                                }
+                            }
+                        }
+                        Validators.GetIpRange(ip.GetAddressBytes(), fixedBit, out mask, out ip4Broadcast);
 
                         list.Add(ip4Broadcast.ToString());
                     }
@@ -258,8 +273,8 @@ namespace CsWol
                 Thread.Sleep(100);
             }
 
-            // This flag is also set when the wait times out with lookups still pending.
-            if (!_abortDnsLookup)
+            // Set only when every lookup has ended, not when the wait timed out.
+            if (!_abortDnsLookup && Interlocked.Read(ref _inc) == 0)
             {
                 _namesResolved = true;
             }

@@ -119,8 +119,8 @@ namespace CylaTec
                         }
                         catch (Exception refreshEx)
                         {
-                            // Any other failure, such as an unparsable SourceInterface in
-                            // FillList, is logged and the loop keeps running.
+                            // Any other failure in FillList is logged and the loop keeps
+                            // running.
                             Trace.WriteLine(refreshEx.Message);
 
                             if (_log != null)
@@ -204,6 +204,16 @@ namespace CylaTec
         }
 
         /// <summary>
+        /// A stored source interface, or null where it is empty or no address (an older hosts
+        /// file): the host then shows no interface.
+        /// </summary>
+        static IPAddress ParseSourceInterface(string sourceInterface)
+        {
+            IPAddress ip;
+            return IPAddress.TryParse(sourceInterface, out ip) ? ip : null;
+        }
+
+        /// <summary>
         /// Fill host list
         /// </summary>
         void FillList()
@@ -241,9 +251,7 @@ namespace CylaTec
                         if (snifferList[key].MacAdrr.Equals(_hosts.Hosts[i].MacAddr))
                         {
                             snifferList[key].Descr = _hosts.Hosts[i].HostDescr;
-                            // IPAddress.Parse throws on an empty or malformed SourceInterface,
-                            // which abandons the whole refresh for this pass.
-                            snifferList[key].SourceInterface = IPAddress.Parse(_hosts.Hosts[i].SourceInterface);
+                            snifferList[key].SourceInterface = ParseSourceInterface(_hosts.Hosts[i].SourceInterface);
 
                             // A name reported by the network wins. The stored name is only a
                             // fallback, and a null stored name becomes "".
@@ -285,7 +293,7 @@ namespace CylaTec
 
                     if (!found)
                     {
-                        currentList.Add(new HostStateComplete(_hosts.Hosts[i].MacAddr, HostPower.Indeterminate, 0, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, _hosts.Hosts[i].HostName, new List<IPAddress>(), _hosts.Hosts[i].HostDescr, IPAddress.Parse(_hosts.Hosts[i].SourceInterface)));
+                        currentList.Add(new HostStateComplete(_hosts.Hosts[i].MacAddr, HostPower.Indeterminate, 0, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, _hosts.Hosts[i].HostName, new List<IPAddress>(), _hosts.Hosts[i].HostDescr, ParseSourceInterface(_hosts.Hosts[i].SourceInterface)));
                     }
                 }
             }
@@ -790,7 +798,11 @@ namespace CylaTec
         {
             try
             {
-                _pingSocket.Stop();
+                // Null when Load failed before the engine was made.
+                if (_pingSocket != null)
+                {
+                    _pingSocket.Stop();
+                }
 
                 if (_t != null)
                 {
