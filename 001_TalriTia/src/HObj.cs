@@ -37,7 +37,17 @@ namespace TalriTia
 
 		public int Count { get { return _Children.Count; } }
 
-		public TC this[int index] { get { return _Children[index]; } set { _Children[index] = value; } }
+		public TC this[int index]
+		{
+			get { return _Children[index]; }
+			set
+			{
+				// The replaced child is let go as Remove does, and the new one is added as Add does.
+				if (_Children[index].GetParent() == this) _Children[index].SetParent(null);
+				base.Add(value as HObjBase);
+				_Children[index] = value;
+			}
+		}
 
 		public HObj(IComparer<TCKey> comparer, bool sort)
 		{
@@ -52,7 +62,12 @@ namespace TalriTia
 
 		public IComparer<TCKey> GetComparer() { return _Comparer; }
 
-		public void Clear() { _Children.Clear(); }
+		public void Clear()
+		{
+			// Every child's parent pointing here is cleared, as Remove does.
+			foreach (TC child in _Children) { if (child.GetParent() == this) child.SetParent(null); }
+			_Children.Clear();
+		}
 
 		public IEnumerator<TC> GetEnumerator() { return _Children.GetEnumerator(); }
 

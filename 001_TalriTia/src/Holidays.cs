@@ -229,13 +229,12 @@ namespace TalriTia {
 					//Date così la prendo in considerazione direttamente
 					if (_Holidays.ContainsKey(new MonthDayKey(Day, Month)))
 						All.AddRange(_Holidays[new MonthDayKey(Day, Month)]);
-					else // Mi ritrovo sicuramente in una delle due pasque o pasquette
+					// Easter or Easter Monday can also fall on a stored date, such as 25 April.
 					{
 						if (!_EastersMondays.ContainsKey(Year))
 							AddEasterMonday(Year);
 
-						// Only one name is added here even if Easter Monday also matches a stored
-						// date.
+						// At most one of the two Easter names matches.
 						if (Day == _EastersMondays[Year].Day && Month == _EastersMondays[Year].Month)
 							All.Add("Lunedì dell'Angelo");
 						else

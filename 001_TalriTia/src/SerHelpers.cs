@@ -270,7 +270,8 @@ namespace TalriTia {
 					s.Write((UInt64)value);
 					break;
 				case BaseType._datetime:
-					s.Write(((DateTime)value).Ticks);
+					// ToBinary keeps the Kind; a value of plain Ticks reads back as Unspecified.
+					s.Write(((DateTime)value).ToBinary());
 					break;
 				case BaseType._decimal:
 					s.Write((decimal)value);
@@ -359,7 +360,7 @@ namespace TalriTia {
 					result = s.ReadUInt64();
 					break;
 				case BaseType._datetime:
-					result = new DateTime(s.ReadInt64());
+					result = DateTime.FromBinary(s.ReadInt64());
 					break;
 				case BaseType._decimal:
 					result = s.ReadDecimal();
@@ -382,11 +383,11 @@ namespace TalriTia {
 				case BaseType._uintptr64:
 					result = new UIntPtr(s.ReadUInt64());
 					break;
-				// Guid.Empty.ToByteArray gives a buffer of exactly the size a Guid needs.
+				// Guid.Empty.ToByteArray gives the size a Guid needs. ReadBytes reads on until it has
+				// them all; a stream that ends first gives fewer, which the Guid constructor refuses.
 				case BaseType._guid: {
-						byte[] g = Guid.Empty.ToByteArray();
+						byte[] g = s.ReadBytes(Guid.Empty.ToByteArray().Length);
 
-						s.Read(g, 0, g.Length);
 						result = new Guid(g);
 						break;
 					}
@@ -398,11 +399,11 @@ namespace TalriTia {
 						ReadSize(s, out bt1, out len);
 
 						if (bt1 != BaseType._null) {
-							// Accepts any header whose value bits overlap the _string bits.
-							if ((bt1 & (BaseType._string)) != 0) {
+							// Accepts only a _string header.
+							if ((bt1 & BaseType._valuemask) == BaseType._string) {
 								if (len > 0) {
 									s1 = new char[len];
-									s.Read(s1, 0, (int)len);
+									if (s.Read(s1, 0, (int)len) < len) throw new EndOfStreamException();
 									result = new String(s1);
 								}
 								else {

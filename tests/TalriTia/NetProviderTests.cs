@@ -21,6 +21,9 @@ namespace Tests.TalriTia
 			Assert.Equal(new byte[] { 127, 0, 0, 1, 10, 0, 1, 2, 1, 2, 3, 4 }, new ArraySegment<byte>(h, 12, 12));
 			Assert.Equal(0, NetHelpers.CalcChecksum(h, 0, h.Length));
 			Assert.Throws<ArgumentException>(() => NetHelpers.BuildIPv4Header(0, 0, 0, 1, 0, 0, 0, new uint[11]));
+			// precedence in the top three bits, then delay, throughput, reliability, cost
+			Assert.Equal(0x7E, NetHelpers.BuildIPv4Header(NetHelpers.IPv4_Tos.Precedence_Flash | NetHelpers.IPv4_Tos.Delay_Low | NetHelpers.IPv4_Tos.Throughput_High
+				| NetHelpers.IPv4_Tos.Reliability_High | NetHelpers.IPv4_Tos.Cost_Minimize, 8, 0, 64, NetHelpers.IP_Protocol.ICMP, 0, 0, null)[1]);
 
 			byte[] e = NetHelpers.BuildICMPv4Echo(true, 0x0102, 0x0304, new byte[] { 7, 8, 9 });
 			Assert.Equal(new byte[] { 0, 0, 1, 2, 3, 4, 7, 8, 9 }, new[] { e[0], e[1], e[4], e[5], e[6], e[7], e[8], e[9], e[10] });

@@ -275,6 +275,8 @@ namespace Tests.TalriTia
 			using (var dc = new DelayedCall(f))
 			{
 				int ui = System.Threading.Thread.CurrentThread.ManagedThreadId, got = 0, thread = 0;
+				// a callback that throws ends neither the worker nor the program
+				dc.Add(new DelayedCallDelegate(() => { throw new InvalidOperationException("callback"); }));
 				dc.Add(new DelayedCallDelegate2<int, string>((n, s) => { got = n; l.Text = s; thread = System.Threading.Thread.CurrentThread.ManagedThreadId; }), 7, "done");
 				DateTime t0 = DateTime.Now;
 				while (got == 0 && DateTime.Now - t0 < TimeSpan.FromSeconds(5)) Pump();

@@ -45,8 +45,13 @@ namespace TalriTia.UI
 						lock (this) if (_Callbacks.Count > 0) args = _Callbacks.Dequeue(out callback);
 
 						// Invoke blocks the worker until the callback has run on the control's
-						// thread, so callbacks never overlap.
-						if (callback != null) _Control.Invoke(callback, args);
+						// thread, so callbacks never overlap. A callback that throws, or a control
+						// disposed meanwhile, ends neither the worker nor the program.
+						if (callback != null)
+						{
+							try { _Control.Invoke(callback, args); }
+							catch (Exception x) { System.Diagnostics.Trace.WriteLine(x.ToString()); }
+						}
 						else
 						{
 							// Re-iterate immediately only if a callback was invoked.

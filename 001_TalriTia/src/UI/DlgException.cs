@@ -71,14 +71,14 @@ namespace TalriTia.UI {
 
 
     public static DialogResult ShowError(IWin32Window owner, string descr, string title, Exception e) {
-      var dlg = new DlgException();
-      return dlg.ShowDialog(owner, descr, title, e);
+      using (var dlg = new DlgException())
+        return dlg.ShowDialog(owner, descr, title, e);
     }
 
 
     public static DialogResult ShowError(IWin32Window owner, string descr, Exception e) {
-      var dlg = new DlgException();
-      return dlg.ShowDialog(owner, descr, e);
+      using (var dlg = new DlgException())
+        return dlg.ShowDialog(owner, descr, e);
     }
 
 

@@ -67,7 +67,8 @@ namespace TalriTia.UI {
 							// AddStrip cuts the bitmap into images of the list's ImageSize, so the
 							// bitmap must be exactly c cells wide.
 							newimlist.Images.AddStrip(bmTgt);
-							newimlist.Draw(Graphics.FromImage(bmTgt), 0, 0, newimlist.Images.Count - 1);
+							using (Graphics gLast = Graphics.FromImage(bmTgt))
+								newimlist.Draw(gLast, 0, 0, newimlist.Images.Count - 1);
 						} finally {
 							if (brushClear != null) ((IDisposable)brushClear).Dispose();
 						}

@@ -303,6 +303,9 @@ namespace TalriTia.UI {
          if( disposing && components != null) {
             components.Dispose();
          }
+         if( disposing && _Buf != null) {
+            _Buf.Dispose();
+         }
          base.Dispose( disposing);
       }
 
