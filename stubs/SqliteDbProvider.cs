@@ -1,5 +1,5 @@
 // Stands in for the library's SQL Server and OLE DB providers (DbProviderSqlServer,
-// DbProviderOleDb in 001_TalriTia/src/DbProvider.cs): no SQL Server runs here, so this
+// DbProviderOleDb in TalriTia/src/DbProvider.cs): no SQL Server runs here, so this
 // IDbProvider goes over Mono.Data.Sqlite and the system's SQLite, with SQL Server's "@1"
 // parameter names. Hand it to a DbConn with a connection string such as "Data Source=:memory:".
 using System;

@@ -1,5 +1,5 @@
 /* Stands in for Windows' iphlpapi.dll (IP Helper API) under Mono on Linux: the functions that
- * 003_CsWolPing/src/Arp.cs calls (GetIpNetTable, GetIfTable, GetIfEntry, FlushIpNetTable,
+ * CsWolPing/src/Arp.cs calls (GetIpNetTable, GetIfTable, GetIfEntry, FlushIpNetTable,
  * FlushIpNetTable2), answered from the network namespace the program runs in (/proc/net/arp,
  * /sys/class/net) and laid out as Arp.cs's structures marshal. Built by CsWolPing.csproj into
  * libiphlpapi.so; CsWolPing.dll.config maps the DLL names to it. */

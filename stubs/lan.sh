@@ -58,8 +58,8 @@ case "${1:-}" in
   down) down ;;
   run) shift; run "$@" ;;
   start)
-    dotnet build "$top/002_CsWol/CylaTec.csproj" -v q -nologo
-    run mono "$top/002_CsWol/bin/Debug/net48/CylaTec.exe" ;;
+    dotnet build "$top/CylaTec/CylaTec.csproj" -v q -nologo
+    run mono "$top/CylaTec/bin/Debug/net48/CylaTec.exe" ;;
   test)
     for p in tests/Tests.csproj examples/*/*.csproj; do dotnet build "$top/$p" -v q -nologo; done
     run dotnet test "$top/tests/Tests.csproj" --no-build ;;
