@@ -204,9 +204,6 @@ namespace CsWol
             HostStateComplete a = ( HostStateComplete )item1;
             HostStateComplete b = ( HostStateComplete )item2;
 
-            string ipStrA = GetIpsStr( a.IPS );
-            string ipStrB = GetIpsStr( b.IPS );
-
             string firstIpA = "";
             string firstIpB = "";
 

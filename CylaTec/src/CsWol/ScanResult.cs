@@ -218,12 +218,12 @@ namespace CsWol
 
                     if (entry != null)
                     {
-                        ((HostState)item.HSC).HostName = entry.HostName;
+                        item.HSC.HostName = entry.HostName;
                         item.HostName = entry.HostName;
                     }
                     else
                     {
-                        ((HostState)item.HSC).HostName = item.HSC.IPS[0].ToString();
+                        item.HSC.HostName = item.HSC.IPS[0].ToString();
                         item.HostName = item.HSC.IPS[0].ToString();
                     }
                 }

@@ -14,7 +14,7 @@ namespace CsWol {
 		/// The Subnet object itself serves as the row key.
 		/// </summary>
 		protected object UlvGetItemKeyCallback(UpdatableListView lv, object item) {
-			return (Subnet) item;
+			return item;
 		}
 
 		protected void UlvUpdateItemCallback(UpdatableListView lv, ListViewItem lvitem, object item) {
