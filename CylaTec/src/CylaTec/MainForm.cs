@@ -125,7 +125,7 @@ namespace CylaTec
 
                             if (_log != null)
                             {
-                                _log.LogString(0, refreshEx.ToString());
+                                _log.LogString((uint)LogTypes.Always, refreshEx.ToString());
                             }
                         }
                     }
@@ -152,7 +152,7 @@ namespace CylaTec
             _log = new LogFile();
             _log.Open(LogFilePath);
             _log.SetLimit(1000000);
-            _log.SetLogLevel(0);
+            _log.SetLogLevel((uint)LogTypes.Always);
         }
 
         /// <summary>
@@ -531,7 +531,7 @@ namespace CylaTec
                 DlgException.ShowError(this, ex.Message, ex);
 
                 if (_log != null) {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -673,7 +673,7 @@ namespace CylaTec
 
                                 if (_log != null)
                                 {
-                                    _log.LogString(0, "Wake up host, mac: " + hostStateComplete.MacAdrr + ", source interface: " + srcInterface + ", brodcast address: " + brodcastAddr);
+                                    _log.LogString((uint)LogTypes.Always, "Wake up host, mac: " + hostStateComplete.MacAdrr + ", source interface: " + srcInterface + ", brodcast address: " + brodcastAddr);
                                 }
                             }
                             else
@@ -716,7 +716,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -733,7 +733,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -750,7 +750,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -767,7 +767,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -784,7 +784,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -820,7 +820,7 @@ namespace CylaTec
             {
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -878,7 +878,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -958,7 +958,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -983,7 +983,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -1000,7 +1000,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -1017,7 +1017,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
@@ -1034,7 +1034,7 @@ namespace CylaTec
 
                 if (_log != null)
                 {
-                    _log.LogString(0, ex.ToString());
+                    _log.LogString((uint)LogTypes.Always, ex.ToString());
                 }
             }
         }
