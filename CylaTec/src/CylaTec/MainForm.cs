@@ -30,7 +30,7 @@ namespace CylaTec
 
         dsHosts _hosts;
         dsSubnet _subnets;
-        Thread _t;
+        Thread _refreshThread;
         private bool _threadStop;
         PingSocketCollection _pingSocket;
         LogFile _log;
@@ -432,8 +432,8 @@ namespace CylaTec
 
                 // Started last, because ThreadProc calls FillList, which needs _pingSocket and the
                 // loaded hosts.
-                _t = new Thread(new ThreadStart(this.ThreadProc));
-                _t.Start();
+                _refreshThread = new Thread(new ThreadStart(this.ThreadProc));
+                _refreshThread.Start();
             }
             catch (Exception ex)
             {
@@ -804,13 +804,13 @@ namespace CylaTec
                     _pingSocket.Stop();
                 }
 
-                if (_t != null)
+                if (_refreshThread != null)
                 {
                     _threadStop = true;
                     // The worker sleeps 5 s between passes, so this 100 ms join usually times out
                     // and Abort ends the thread.
-                    _t.Join(100);
-                    _t.Abort();
+                    _refreshThread.Join(100);
+                    _refreshThread.Abort();
                 }
 
                 _log.LogHeader("Closing CylaTec freeware");
