@@ -15,7 +15,7 @@ namespace CsWol
         /// <summary>
         /// Reverse look-up counter.
         /// </summary>
-        private long _inc;
+        private long _pendingLookups;
 
         /// <summary>
         /// Set if reverse look-up should be stopped;
@@ -56,7 +56,7 @@ namespace CsWol
                         // SourceInterface holds an empty string when no IPv4 interface existed at
                         // load, and IPAddress.Parse throws FormatException on it.
                         IPAddress ip = IPAddress.Parse(item.SourceInterface);
-                        IPAddress mask = IPAddress.None;
+                        IPAddress minIp = IPAddress.None;
                         IPAddress ip4Broadcast = IPAddress.None;
 
                         // The prefix length is that of the chosen interface's own mask (24 for an
@@ -76,7 +76,7 @@ namespace CsWol
                                 }
                             }
                         }
-                        Validators.GetIpRange(ip.GetAddressBytes(), fixedBit, out mask, out ip4Broadcast);
+                        Validators.GetIpRange(ip.GetAddressBytes(), fixedBit, out minIp, out ip4Broadcast);
 
                         list.Add(ip4Broadcast.ToString());
                     }
@@ -148,9 +148,7 @@ namespace CsWol
 
         private void ScanResult_Load(object sender, EventArgs e)
         {
-            IEnumerable<string> ip = _scanResult.Keys;
-
-            foreach (string i in ip)
+            foreach (string mac in _scanResult.Keys)
             {
                 string mySourceIp = string.Empty;
                 string foundSourceIp = string.Empty;
@@ -168,7 +166,7 @@ namespace CsWol
 
                         // Tests whether the host's first address and this interface share a
                         // subnet, masking both with the interface's own IPv4 mask.
-                        if ((_scanResult[i].IPS[0].Address & info.IPv4Mask.Address) == (info.Address.Address & info.IPv4Mask.Address))
+                        if ((_scanResult[mac].IPS[0].Address & info.IPv4Mask.Address) == (info.Address.Address & info.IPv4Mask.Address))
                         {
                             mySourceIp = info.Address.ToString();
                             // The first matching interface wins.
@@ -181,11 +179,11 @@ namespace CsWol
 
                 if (string.IsNullOrEmpty(mySourceIp))
                 {
-                    item = new HostStateCompleteDataGridItem(_scanResult[i], foundSourceIp);
+                    item = new HostStateCompleteDataGridItem(_scanResult[mac], foundSourceIp);
                 }
                 else
                 {
-                    item = new HostStateCompleteDataGridItem(_scanResult[i], mySourceIp);
+                    item = new HostStateCompleteDataGridItem(_scanResult[mac], mySourceIp);
                 }
 
                 hostStateCompleteDataGridItemBindingSource.Add(item);
@@ -235,7 +233,7 @@ namespace CsWol
 
             // Decrements outside the try, so every queued item lowers the counter, even after an
             // abort or an exception; the wait loop depends on this reaching zero.
-            Interlocked.Decrement(ref _inc);
+            Interlocked.Decrement(ref _pendingLookups);
         }
 
         private void _btn_ResolveNames_Click(object sender, EventArgs e)
@@ -245,7 +243,7 @@ namespace CsWol
 
             _abortDnsLookup = false;
 
-            _inc = 0;
+            _pendingLookups = 0;
 
             // setup thread pool
             ThreadPool.SetMaxThreads(40, 40);
@@ -257,14 +255,14 @@ namespace CsWol
                 HostStateCompleteDataGridItem item = (HostStateCompleteDataGridItem)hostStateCompleteDataGridItemBindingSource[i];
                 // Increments before queuing, so the counter cannot reach zero while items remain
                 // unqueued.
-                Interlocked.Increment(ref _inc);
+                Interlocked.Increment(ref _pendingLookups);
                 ThreadPool.QueueUserWorkItem(new WaitCallback(ResolveAsync), item);
             }
 
             // wait for all task to complete - 10 sec timeout
             for (int i = 0; i < 100; i++)
             {
-                if (Interlocked.Read(ref _inc) == 0 || _abortDnsLookup)
+                if (Interlocked.Read(ref _pendingLookups) == 0 || _abortDnsLookup)
                 {
                     break;
                 }
@@ -274,7 +272,7 @@ namespace CsWol
             }
 
             // Set only when every lookup has ended, not when the wait timed out.
-            if (!_abortDnsLookup && Interlocked.Read(ref _inc) == 0)
+            if (!_abortDnsLookup && Interlocked.Read(ref _pendingLookups) == 0)
             {
                 _namesResolved = true;
             }
