@@ -52,7 +52,7 @@ namespace CsWolPing
 		{
 			public int dwIndex;
 			public int dwPhysAddrLen;
-			[MarshalAs(UnmanagedType.ByValArray,SizeConst=8)]
+			[MarshalAs(UnmanagedType.ByValArray,SizeConst=(int)MAXLEN_PHYSADDR)]
 			public byte[] bPhysAddr;
 			public Int32 dwAddr;
 			public int dwType;

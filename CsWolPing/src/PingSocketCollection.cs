@@ -517,7 +517,7 @@ namespace CsWolPing
                                                     this._hosts[arpList[i].IpAddress].MacAdrr = arpList[i].ToString();
                                                      if (this._log != null)
                                                     {
-                                                        this._log.LogString(1, "MAC address " + arpList[i].ToString() + " have ip " + arpList[i].IpAddress.ToString());
+                                                        this._log.LogString((uint)LogTypes.Certain, "MAC address " + arpList[i].ToString() + " have ip " + arpList[i].IpAddress.ToString());
                                                     }
                                                 }
                                             }
@@ -539,7 +539,7 @@ namespace CsWolPing
                                             {
                                                 if (this._hosts[ks[i]].MacAdrr != mac)
                                                 {
-                                                    this._log.LogString(1, "MAC address " + mac + " have ip " + ks[i].ToString());
+                                                    this._log.LogString((uint)LogTypes.Certain, "MAC address " + mac + " have ip " + ks[i].ToString());
                                                 }
                                             }
                                             this._hosts[ks[i]].MacAdrr = mac;
