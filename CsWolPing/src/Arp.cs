@@ -210,7 +210,7 @@ namespace CsWolPing
 			if(lSize > 1000)
 			{
 				ext = " KB";
-				lSize = (long) Math.Round((double)(lSize / 1000d));
+				lSize = (long) Math.Round(lSize / 1000d);
 			}
 			else if(lSize <= 1000)
 			{
@@ -231,7 +231,7 @@ namespace CsWolPing
 				buffer = Marshal.AllocHGlobal(size);
 				GetIpNetTable(buffer,ref size,false);
 
-				MIB_IPNETTABLE	mibTable = (MIB_IPNETTABLE)System.Runtime.InteropServices.Marshal.PtrToStructure((System.IntPtr)buffer,typeof(MIB_IPNETTABLE));
+				MIB_IPNETTABLE	mibTable = (MIB_IPNETTABLE)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer,typeof(MIB_IPNETTABLE));
 
 				IpToMacAddress[] MatAdd = new IpToMacAddress[mibTable.dwNumEntries];
 
@@ -241,7 +241,7 @@ namespace CsWolPing
 				int rowSize = Marshal.SizeOf(typeof(MIB_IPNETROW));
 				for(int i=0;i<mibTable.dwNumEntries;i++)
 				{
-					IntPtr row = (IntPtr)(((IntPtr)p).ToInt64()+rowSize*i);
+					IntPtr row = (IntPtr)(p.ToInt64()+rowSize*i);
 
 					MIB_IPNETROW rowObj = (MIB_IPNETROW)Marshal.PtrToStructure(row,typeof(MIB_IPNETROW));
 

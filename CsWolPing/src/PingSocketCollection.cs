@@ -338,7 +338,7 @@ namespace CsWolPing
                                     // Both range ends are skipped, so only addresses strictly
                                     // between MinIPL and MaxIPL are pinged. A /24 sends 254
                                     // requests.
-                                    for (long j = real_min_ip + (long)1; j <= real_max_ip - (long)1; j++)
+                                    for (long j = real_min_ip + 1; j <= real_max_ip - 1; j++)
                                     {
                                         if (this._terminateThreadPing)
                                         {
