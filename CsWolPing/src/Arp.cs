@@ -139,13 +139,12 @@ namespace CsWolPing
 			// Only the first byte of the entry count is read, so counts above 255 wrap.
 			int count = bTable[0];
 			ret = new List<IFROW_HELPER>(count);
-			byte eth_count =	(byte)count;
 
 			// Interfaces are queried by the index that each row of the table holds, as indexes
 			// need not be contiguous; one that GetIfEntry can't read is left out.
 			int rowSize = Marshal.SizeOf(typeof(MIB_IFROW));
 			int indexOffset = Marshal.OffsetOf(typeof(MIB_IFROW),"dwIndex").ToInt32();
-			for(int i=0;i<eth_count;i++)
+			for(int i=0;i<count;i++)
 			{
 				fRow = new MIB_IFROW();
 				fRow.dwIndex = BitConverter.ToUInt32(bTable, 4 + i*rowSize + indexOffset);

@@ -158,9 +158,6 @@ namespace CsWolPing
             {
                 if (this._subnets[j].Enabled)
                 {
-                    long i_st = this._subnets[j].MinIP.Address;
-                    long end = this._subnets[j].MaxIP.Address;
-
                     // The loop stops before MaxIPL, so the top address of the range never gets a
                     // HostState entry.
                     for (long k = this._subnets[j].MinIPL; k < this._subnets[j].MaxIPL; k++)
@@ -178,7 +175,6 @@ namespace CsWolPing
         void ps_onRecivedSome(IPPacket packet, PingSocket ps, bool pingResponse)
         {
             IPAddress src = new IPAddress((long)packet.SourceIp);
-            IPAddress dst = new IPAddress((long)packet.DestinationIp);
             if (pingResponse && this._log != null)
             {
                 this._log.LogString((uint)LogTypes.Certain, "Recived echo response from ip " + src.ToString());
@@ -813,7 +809,6 @@ namespace CsWolPing
         //if changed subnets , remove not consistent ips
         private void RemoveUnconsistentIps()
         {
-           IPAddress[]  ks = this._hosts.Keys.ToArray<IPAddress>();
            List<IPAddress> toRemove = new List<IPAddress>();
             lock (this._hosts)
             {

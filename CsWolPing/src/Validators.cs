@@ -103,14 +103,12 @@ namespace CsWolPing
 
 		public static void GetIpRange(byte[] ipByte, int fixedBit, out long min, out long max)
 		{
-			byte[]v = ipByte;
-
 			long minIp = 0;
 
 			for(int i = 0; i<4 ;i++)
 			{
 				minIp <<=8;
-				minIp ^= (v[i] & 0x000000FF);
+				minIp ^= (ipByte[i] & 0x000000FF);
 			}
 
 			// vR is the count of host bits; for /24 it is 8, so the mask is 0xFF.
@@ -127,13 +125,8 @@ namespace CsWolPing
 
 			noDecimalSubnetMask =  ~decimalSubnetMask;
 
-			long temp = (minIp) & noDecimalSubnetMask;
-
-			long lminIp = temp;
-			long lmaxIp = minIp | decimalSubnetMask;
-		
-			min = lminIp;
-			max = lmaxIp;
+			min = minIp & noDecimalSubnetMask;
+			max = minIp | decimalSubnetMask;
 		}
 		#endregion
 	}
