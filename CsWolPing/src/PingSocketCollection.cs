@@ -242,23 +242,23 @@ namespace CsWolPing
             this.SignalStop();
             // Each thread gets 100 ms to see its flag. Threads that are still running are aborted,
             // and every loop catches ThreadAbortException.
-            bool z = this._tArp.Join(100);
-            bool y = this._tPing.Join(100);
-            bool j = this._tResolver.Join(100);
-            bool p = this._tMonitorStatus.Join(100);
-            if (!z)
+            bool arpEnded = this._tArp.Join(100);
+            bool pingEnded = this._tPing.Join(100);
+            bool resolverEnded = this._tResolver.Join(100);
+            bool monitorEnded = this._tMonitorStatus.Join(100);
+            if (!arpEnded)
             {
                 this._tArp.Abort();
             }
-            if (!y)
+            if (!pingEnded)
             {
                 this._tPing.Abort();
             }
-            if (!j)
+            if (!resolverEnded)
             {
                 this._tResolver.Abort();
             }
-            if (!p)
+            if (!monitorEnded)
             {
                 this._tMonitorStatus.Abort();
             }
