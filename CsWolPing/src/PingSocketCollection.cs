@@ -449,9 +449,9 @@ namespace CsWolPing
                         }
                         Thread.Sleep(5000);
                     }
-                    catch (ThreadAbortException lokk)
+                    catch (ThreadAbortException ex)
                     {
-                        Trace.WriteLine(lokk.ToString());
+                        Trace.WriteLine(ex.ToString());
                     }
                     catch (Exception ex)
                     {
@@ -463,9 +463,9 @@ namespace CsWolPing
                     }
                 }
             }
-            catch (ThreadAbortException lok)
+            catch (ThreadAbortException ex)
             {
-                Trace.Write(lok.Message);
+                Trace.Write(ex.Message);
             }
         }
 
@@ -544,9 +544,9 @@ namespace CsWolPing
                                 }
                             }
                         }
-                        catch (ThreadAbortException lkok)
+                        catch (ThreadAbortException ex)
                         {
-                            Trace.Write(lkok.Message);
+                            Trace.Write(ex.Message);
                         }
                         catch (Exception ex)
                         {
@@ -564,9 +564,9 @@ namespace CsWolPing
                     }
                 }
             }
-            catch (ThreadAbortException lok)
+            catch (ThreadAbortException ex)
             {
-                Trace.Write(lok.Message);
+                Trace.Write(ex.Message);
             }
         }
 
@@ -618,9 +618,9 @@ namespace CsWolPing
                                     }
                                 }
                             }
-                            catch (ThreadAbortException abl)
+                            catch (ThreadAbortException ex)
                             {
-                                Trace.Write(abl.Message);
+                                Trace.Write(ex.Message);
                             }
                             catch (Exception ex)
                             {
@@ -638,9 +638,9 @@ namespace CsWolPing
                     }
                 }
             }
-            catch (ThreadAbortException ok)
+            catch (ThreadAbortException ex)
             {
-                Trace.Write(ok.Message);
+                Trace.Write(ex.Message);
             }
         }
 
@@ -713,9 +713,9 @@ namespace CsWolPing
                                 }
                             }
                         }
-                        catch (ThreadAbortException tm)
+                        catch (ThreadAbortException ex)
                         {
-                            Trace.Write(tm.Message);
+                            Trace.Write(ex.Message);
                         }
                         catch (Exception ex)
                         {
