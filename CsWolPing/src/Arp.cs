@@ -52,7 +52,7 @@ namespace CsWolPing
 		{
 			public int dwIndex;
 			public int dwPhysAddrLen;
-			[MarshalAs(UnmanagedType.ByValArray,SizeConst=8)]
+			[MarshalAs(UnmanagedType.ByValArray,SizeConst=(int)MAXLEN_PHYSADDR)]
 			public byte[] bPhysAddr;
 			public Int32 dwAddr;
 			public int dwType;
@@ -139,13 +139,12 @@ namespace CsWolPing
 			// Only the first byte of the entry count is read, so counts above 255 wrap.
 			int count = bTable[0];
 			ret = new List<IFROW_HELPER>(count);
-			byte eth_count =	(byte)count;
 
 			// Interfaces are queried by the index that each row of the table holds, as indexes
 			// need not be contiguous; one that GetIfEntry can't read is left out.
 			int rowSize = Marshal.SizeOf(typeof(MIB_IFROW));
 			int indexOffset = Marshal.OffsetOf(typeof(MIB_IFROW),"dwIndex").ToInt32();
-			for(int i=0;i<eth_count;i++)
+			for(int i=0;i<count;i++)
 			{
 				fRow = new MIB_IFROW();
 				fRow.dwIndex = BitConverter.ToUInt32(bTable, 4 + i*rowSize + indexOffset);
@@ -210,7 +209,7 @@ namespace CsWolPing
 			if(lSize > 1000)
 			{
 				ext = " KB";
-				lSize = (long) Math.Round((double)(lSize / 1000d));
+				lSize = (long) Math.Round(lSize / 1000d);
 			}
 			else if(lSize <= 1000)
 			{
@@ -231,7 +230,7 @@ namespace CsWolPing
 				buffer = Marshal.AllocHGlobal(size);
 				GetIpNetTable(buffer,ref size,false);
 
-				MIB_IPNETTABLE	mibTable = (MIB_IPNETTABLE)System.Runtime.InteropServices.Marshal.PtrToStructure((System.IntPtr)buffer,typeof(MIB_IPNETTABLE));
+				MIB_IPNETTABLE	mibTable = (MIB_IPNETTABLE)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer,typeof(MIB_IPNETTABLE));
 
 				IpToMacAddress[] MatAdd = new IpToMacAddress[mibTable.dwNumEntries];
 
@@ -241,7 +240,7 @@ namespace CsWolPing
 				int rowSize = Marshal.SizeOf(typeof(MIB_IPNETROW));
 				for(int i=0;i<mibTable.dwNumEntries;i++)
 				{
-					IntPtr row = (IntPtr)(((IntPtr)p).ToInt64()+rowSize*i);
+					IntPtr row = (IntPtr)(p.ToInt64()+rowSize*i);
 
 					MIB_IPNETROW rowObj = (MIB_IPNETROW)Marshal.PtrToStructure(row,typeof(MIB_IPNETROW));
 

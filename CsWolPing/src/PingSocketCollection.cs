@@ -158,9 +158,6 @@ namespace CsWolPing
             {
                 if (this._subnets[j].Enabled)
                 {
-                    long i_st = this._subnets[j].MinIP.Address;
-                    long end = this._subnets[j].MaxIP.Address;
-
                     // The loop stops before MaxIPL, so the top address of the range never gets a
                     // HostState entry.
                     for (long k = this._subnets[j].MinIPL; k < this._subnets[j].MaxIPL; k++)
@@ -178,7 +175,6 @@ namespace CsWolPing
         void ps_onRecivedSome(IPPacket packet, PingSocket ps, bool pingResponse)
         {
             IPAddress src = new IPAddress((long)packet.SourceIp);
-            IPAddress dst = new IPAddress((long)packet.DestinationIp);
             if (pingResponse && this._log != null)
             {
                 this._log.LogString((uint)LogTypes.Certain, "Recived echo response from ip " + src.ToString());
@@ -246,23 +242,23 @@ namespace CsWolPing
             this.SignalStop();
             // Each thread gets 100 ms to see its flag. Threads that are still running are aborted,
             // and every loop catches ThreadAbortException.
-            bool z = this._tArp.Join(100);
-            bool y = this._tPing.Join(100);
-            bool j = this._tResolver.Join(100);
-            bool p = this._tMonitorStatus.Join(100);
-            if (!z)
+            bool arpEnded = this._tArp.Join(100);
+            bool pingEnded = this._tPing.Join(100);
+            bool resolverEnded = this._tResolver.Join(100);
+            bool monitorEnded = this._tMonitorStatus.Join(100);
+            if (!arpEnded)
             {
                 this._tArp.Abort();
             }
-            if (!y)
+            if (!pingEnded)
             {
                 this._tPing.Abort();
             }
-            if (!j)
+            if (!resolverEnded)
             {
                 this._tResolver.Abort();
             }
-            if (!p)
+            if (!monitorEnded)
             {
                 this._tMonitorStatus.Abort();
             }
@@ -338,7 +334,7 @@ namespace CsWolPing
                                     // Both range ends are skipped, so only addresses strictly
                                     // between MinIPL and MaxIPL are pinged. A /24 sends 254
                                     // requests.
-                                    for (long j = real_min_ip + (long)1; j <= real_max_ip - (long)1; j++)
+                                    for (long j = real_min_ip + 1; j <= real_max_ip - 1; j++)
                                     {
                                         if (this._terminateThreadPing)
                                         {
@@ -453,9 +449,9 @@ namespace CsWolPing
                         }
                         Thread.Sleep(5000);
                     }
-                    catch (ThreadAbortException lokk)
+                    catch (ThreadAbortException ex)
                     {
-                        Trace.WriteLine(lokk.ToString());
+                        Trace.WriteLine(ex.ToString());
                     }
                     catch (Exception ex)
                     {
@@ -467,9 +463,9 @@ namespace CsWolPing
                     }
                 }
             }
-            catch (ThreadAbortException lok)
+            catch (ThreadAbortException ex)
             {
-                Trace.Write(lok.Message);
+                Trace.Write(ex.Message);
             }
         }
 
@@ -517,7 +513,7 @@ namespace CsWolPing
                                                     this._hosts[arpList[i].IpAddress].MacAdrr = arpList[i].ToString();
                                                      if (this._log != null)
                                                     {
-                                                        this._log.LogString(1, "MAC address " + arpList[i].ToString() + " have ip " + arpList[i].IpAddress.ToString());
+                                                        this._log.LogString((uint)LogTypes.Certain, "MAC address " + arpList[i].ToString() + " have ip " + arpList[i].IpAddress.ToString());
                                                     }
                                                 }
                                             }
@@ -539,7 +535,7 @@ namespace CsWolPing
                                             {
                                                 if (this._hosts[ks[i]].MacAdrr != mac)
                                                 {
-                                                    this._log.LogString(1, "MAC address " + mac + " have ip " + ks[i].ToString());
+                                                    this._log.LogString((uint)LogTypes.Certain, "MAC address " + mac + " have ip " + ks[i].ToString());
                                                 }
                                             }
                                             this._hosts[ks[i]].MacAdrr = mac;
@@ -548,9 +544,9 @@ namespace CsWolPing
                                 }
                             }
                         }
-                        catch (ThreadAbortException lkok)
+                        catch (ThreadAbortException ex)
                         {
-                            Trace.Write(lkok.Message);
+                            Trace.Write(ex.Message);
                         }
                         catch (Exception ex)
                         {
@@ -568,9 +564,9 @@ namespace CsWolPing
                     }
                 }
             }
-            catch (ThreadAbortException lok)
+            catch (ThreadAbortException ex)
             {
-                Trace.Write(lok.Message);
+                Trace.Write(ex.Message);
             }
         }
 
@@ -622,9 +618,9 @@ namespace CsWolPing
                                     }
                                 }
                             }
-                            catch (ThreadAbortException abl)
+                            catch (ThreadAbortException ex)
                             {
-                                Trace.Write(abl.Message);
+                                Trace.Write(ex.Message);
                             }
                             catch (Exception ex)
                             {
@@ -642,9 +638,9 @@ namespace CsWolPing
                     }
                 }
             }
-            catch (ThreadAbortException ok)
+            catch (ThreadAbortException ex)
             {
-                Trace.Write(ok.Message);
+                Trace.Write(ex.Message);
             }
         }
 
@@ -717,9 +713,9 @@ namespace CsWolPing
                                 }
                             }
                         }
-                        catch (ThreadAbortException tm)
+                        catch (ThreadAbortException ex)
                         {
-                            Trace.Write(tm.Message);
+                            Trace.Write(ex.Message);
                         }
                         catch (Exception ex)
                         {
@@ -813,7 +809,6 @@ namespace CsWolPing
         //if changed subnets , remove not consistent ips
         private void RemoveUnconsistentIps()
         {
-           IPAddress[]  ks = this._hosts.Keys.ToArray<IPAddress>();
            List<IPAddress> toRemove = new List<IPAddress>();
             lock (this._hosts)
             {
