@@ -32,10 +32,10 @@ namespace TalriTia.Collections
 			if (o != null)
 			{
 				ObjectList objects;
-				Type gid = o.GetType();
+				Type type = o.GetType();
 
-				if (!_Dict.TryGetValue(gid, out objects))
-					_Dict[gid] = objects = new ObjectList();
+				if (!_Dict.TryGetValue(type, out objects))
+					_Dict[type] = objects = new ObjectList();
 
 				objects.Add(o);
 			}
