@@ -337,7 +337,7 @@ namespace TalriTia {
 		public static Socket CreateRawSocket(AddressFamily af, ProtocolType pt, bool headerIncluded) {
 			Socket sock = new Socket(af, SocketType.Raw, pt);
 			if (headerIncluded)
-				sock.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AcceptConnection, true);
+				sock.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.HeaderIncluded, true);
 			return sock;
 		}
 	}
