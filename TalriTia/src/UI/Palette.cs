@@ -182,7 +182,7 @@ namespace TalriTia.UI
 		/// </summary>
 		public void RemoveAt(int index)
 		{
-			if (index < 2)
+			if (index < (int)PaletteIndex.Row)
 				throw new ArgumentException("index must be greater than 1");
 
 			_Entries.RemoveAt(index);

@@ -47,7 +47,7 @@ namespace TalriTia.UI
 		public PaletteEntry()
 		{
 			// Every slot starts as Color.Empty, which GetColor treats as unset.
-			_Items = new Color[3, 2, 2];
+			_Items = new Color[(int)PaletteField.Max, (int)PaletteHighlight.Max, (int)PaletteElement.Max];
 
 			int k = _Items.GetLength(0);
 			int j = _Items.GetLength(1);
@@ -64,7 +64,7 @@ namespace TalriTia.UI
 
 		public PaletteEntry(PaletteEntry pe)
 		{
-			_Items = new Color[3, 2, 2];
+			_Items = new Color[(int)PaletteField.Max, (int)PaletteHighlight.Max, (int)PaletteElement.Max];
 			// Copies element by element, so this copy has its own array; the source must hold at
 			// least 3 x 2 x 2 colours.
 			Array.Copy(pe._Items, _Items, _Items.Length);
