@@ -2046,7 +2046,7 @@ namespace TalriTia.UI {
          // Wheel deltas come in steps of 120 per notch, and the integer division drops smaller
          // deltas. Example: one notch forward with 3 lines per notch gives -3, which scrolls up
          // three items.
-         int delta = -e.Delta / 120 * SystemInformation.MouseWheelScrollLines;
+         int delta = -e.Delta / SystemInformation.MouseWheelScrollDelta * SystemInformation.MouseWheelScrollLines;
          UpdateVScrollPos( Helpers.RangeLimit( SbVert.Value + delta, SbVert.Minimum, SbVert.Maximum ) );
       }
 
