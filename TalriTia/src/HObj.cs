@@ -44,7 +44,7 @@ namespace TalriTia
 			{
 				// The replaced child is let go as Remove does, and the new one is added as Add does.
 				if (_Children[index].GetParent() == this) _Children[index].SetParent(null);
-				base.Add(value as HObjBase);
+				base.Add(value);
 				_Children[index] = value;
 			}
 		}
@@ -110,7 +110,7 @@ namespace TalriTia
 			if (item != null)
 			{
 				// The base container is told first, then the item goes into the list at the index.
-				base.Add(item as HObjBase);
+				base.Add(item);
 				_Children.Insert(index, item);
 			}
 		}
@@ -119,7 +119,7 @@ namespace TalriTia
 		{
 			if (item != null)
 			{
-				base.Add(item as HObjBase);
+				base.Add(item);
 				_Children.Add(item);
 			}
 		}

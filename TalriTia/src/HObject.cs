@@ -160,7 +160,7 @@ namespace TalriTia
                     }
             }
             else
-                s.Write((Int32)0);
+                s.Write(0);
         }
 
         /// <summary>

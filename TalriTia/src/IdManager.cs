@@ -130,12 +130,12 @@ namespace TalriTia
 			else
 			{
 				// start search at _LastPos
-				int pos = _Buf.Scan((byte)0xFF, _LastPos, _Buf.Size, false, true);
+				int pos = _Buf.Scan(0xFF, _LastPos, _Buf.Size, false, true);
 				if (pos < 0)
 				{
 					// search at the beginning, up to the _LastPos, in case someone has reseved the ones before...
 					if (_LastPos > 0)
-						pos = _Buf.Scan((byte)0xFF, 0, _LastPos, false, true);
+						pos = _Buf.Scan(0xFF, 0, _LastPos, false, true);
 					if (pos < 0)
 						throw new Exception("Internal error: _AvailCount contains a wrong value");
 				}

@@ -97,7 +97,7 @@ namespace TalriTia {
 			// Only characters 0 to 255 can be in a set; anything higher is never an identifier
 			// character.
 			if (c >= 256) return false;
-			return IdentStartChars.Get((int)c);
+			return IdentStartChars.Get(c);
 		}
 
 		/// <summary>
@@ -106,7 +106,7 @@ namespace TalriTia {
 		/// <param name="c">Character to check</param>
 		public bool IsIdentChar(char c) {
 			if (c >= 256) return false;
-			return IdentChars.Get((int)c);
+			return IdentChars.Get(c);
 		}
 	}
 }

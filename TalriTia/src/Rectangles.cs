@@ -134,7 +134,7 @@ namespace TalriTia {
 		}
 
 		public static void LayoutRectangle(ref Rectangle r, StringAlignment hsa, StringAlignment vsa, Rectangle clientArea, Margins margins) {
-			if (margins != (Margins)null)
+			if (margins != null)
 				r.Location = new Point(clientArea.Left + CalcPosition(hsa, r.Width, clientArea.Width, margins.Left, margins.Right),
 					clientArea.Top + CalcPosition(vsa, r.Height, clientArea.Height, margins.Top, margins.Bottom));
 			else

@@ -206,7 +206,7 @@ namespace TalriTia {
 			else {
 				result |= BaseType._array;
 				s.Write((byte)result);
-				s.Write((UInt32)size);
+				s.Write(size);
 			}
 
 			return result;

@@ -705,7 +705,7 @@ namespace TalriTia.UI {
          ToolStripItem tsi = (ToolStripItem)sender;
          int index = 0;
          foreach ( ToolStripItem tsiAO in _ComboControl.Items ) {
-            if ( (object)tsiAO == (object)tsi ) break;
+            if ( tsiAO == tsi ) break;
             index++;
          }
          // The sender is found by reference. If it is not among the current menu's items, nothing
@@ -1771,7 +1771,7 @@ namespace TalriTia.UI {
                }
             }
          }
-         if ( (Object)oldColInfo != (Object)newColInfo && oldColInfo != null ) {
+         if ( oldColInfo != newColInfo && oldColInfo != null ) {
             Trace.WriteLine( String.Format( "MouseColLeave {0}", oldColInfo.Index ) );
          }
          if ( !oldRow || oldRowType != rowType ) {
@@ -1792,7 +1792,7 @@ namespace TalriTia.UI {
             Trace.WriteLine( String.Format( "MouseRowEnter {0}", newItemIndex ) );
             UpdateRow( newItemIndex );
          }
-         if ( (Object)oldColInfo != (Object)newColInfo && newColInfo != null ) {
+         if ( oldColInfo != newColInfo && newColInfo != null ) {
             Trace.WriteLine( String.Format( "MouseColEnter {0}", newColInfo.Index ) );
          }
 

@@ -70,13 +70,13 @@ namespace TalriTia.UI {
 							using (Graphics gLast = Graphics.FromImage(bmTgt))
 								newimlist.Draw(gLast, 0, 0, newimlist.Images.Count - 1);
 						} finally {
-							if (brushClear != null) ((IDisposable)brushClear).Dispose();
+							if (brushClear != null) brushClear.Dispose();
 						}
 					} finally {
-						if (gTgt != null) ((IDisposable)gTgt).Dispose();
+						if (gTgt != null) gTgt.Dispose();
 					}
 				} finally {
-					if (bmTgt != null) ((IDisposable)bmTgt).Dispose();
+					if (bmTgt != null) bmTgt.Dispose();
 				}
 			}
 			return newimlist;
