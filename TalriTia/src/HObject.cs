@@ -207,8 +207,7 @@ namespace TalriTia
 
         protected static byte[] DeserializeBuf(BinaryReader s)
         {
-            object o = SerHelpers.Read(s);
-            return (byte[])o;
+            return (byte[])SerHelpers.Read(s);
         }
 
         /// <summary>

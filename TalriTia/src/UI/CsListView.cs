@@ -927,9 +927,8 @@ namespace TalriTia.UI {
          if ( !String.IsNullOrEmpty( s ) ) {
             StringFormat format = cellInfo.GetStringFormat();
             if ( cellInfo.VerticalText ) {
-               Rectangle rotateRect = r;
                h = DrawVertText( g, measure,
-                  rotateRect, palette, pp, cellInfo, s );
+                  r, palette, pp, cellInfo, s );
             }
             else {
                if ( measure ) {
