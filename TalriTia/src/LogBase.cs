@@ -120,7 +120,7 @@ namespace TalriTia
 						sb.Append(' ');
 					sb.Append(sFormattedLogLevel);
 				}
-				bool f = true;
+				bool firstLine = true;
 				if (sFormattedTimestamp != null || sFormattedLogLevel != null)
 				{
 					if (ls.NewLineAfterTimestamp)
@@ -150,11 +150,11 @@ namespace TalriTia
 						sb.Append(line);
 						sb.Append(strNewLine);
 					}
-					if (f)
+					if (firstLine)
 					{
 						if (ls.IndentNewLines)
 							indent++;
-						f = false;
+						firstLine = false;
 					}
 				}
 				while (p.FindBol());

@@ -448,15 +448,15 @@ namespace TalriTia {
 			if (value != null) {
 				Type t = value.GetType();
 				string ts = t.Name;
-				bool ia = t.IsArray;
+				bool isArray = t.IsArray;
 
-				if (ia)
+				if (isArray)
 					ts = ts.Substring(0, ts.IndexOf("[]"));
 
 				BaseType bt;
 
 				if (_TypeToEnum.TryGetValue(ts, out bt)) {
-					if (ia) {
+					if (isArray) {
 						// An empty array still writes its header, so it reads back as an empty
 						// array, not as null.
 						WriteSize(s, bt, (uint)((Array)value).Length);

@@ -1017,7 +1017,7 @@ namespace TalriTia.UI {
        Rectangle r, ColInfo colInfo, Palette palette, PalettePtr pp,
        ref Rectangle objectRect    // NOT USED AT THE MOMENT
        ) {
-         const int h7 = 20;
+         const int filterHeight = 20;
          if ( !measure ) {
             using ( Brush b = new SolidBrush(
                GetPalette( colInfo ).GetColor( pp, PaletteElement.Back ) ) ) {
@@ -1032,7 +1032,7 @@ namespace TalriTia.UI {
          }
          // Filter cells have a fixed height of 20 whatever their content, and they never set an
          // object rectangle.
-         return h7;
+         return filterHeight;
       }
 
       /*---------------- DrawTextCell -------------------------
@@ -1553,8 +1553,8 @@ namespace TalriTia.UI {
                // Rows past the last one painted now, or all of them when no item is left, are gone.
                _VisibleRows.Count = 0;
                while ( itemIdx < _ItemCount ) {
-                  RowInfo tmpRowInfo = _VisibleRows[ vrIdx ];
-                  RowInfo rowInfo = new RowInfo( tmpRowInfo );
+                  RowInfo cachedRowInfo = _VisibleRows[ vrIdx ];
+                  RowInfo rowInfo = new RowInfo( cachedRowInfo );
                   rowInfo.ItemIndex = itemIdx;
                   rowInfo.Ofs = offset;
                   rowInfo.SetColCount( _Columns.Count );
@@ -1596,7 +1596,7 @@ namespace TalriTia.UI {
                   _VisibleRows.Count = vrIdx + 1;
                   // When a row's height differs from its cached value, everything below it has
                   // moved. The rest of the list is invalidated once, not once per row.
-                  if ( !hChanged && ( tmpRowInfo != null ) && ( tmpRowInfo.Height != rowInfo.Height ) ) {
+                  if ( !hChanged && ( cachedRowInfo != null ) && ( cachedRowInfo.Height != rowInfo.Height ) ) {
                      PaList.Invalidate(
                         new Rectangle( 0, offset, w, h - offset )
                         );

@@ -55,8 +55,8 @@ namespace TalriTia.UI
 
             if (t != null)
             {
-                Boolean b = _TypeControls.TryGetValue(t, out ctrl);
-                if (!b)
+                Boolean reused = _TypeControls.TryGetValue(t, out ctrl);
+                if (!reused)
                     ctrl = null;
 
                 // The value is only used when its runtime type is exactly t. A boxed Int32 passed
@@ -109,7 +109,7 @@ namespace TalriTia.UI
                     // Handlers are wired once, when the editor is created. A reused editor already
                     // has its handler, so refilling it here can raise ValueChanged while SetData
                     // runs. A new editor raises nothing during its first fill.
-                    if (!b)
+                    if (!reused)
                     {
                         // It stays hidden until ShowControl picks it, so two editors are never
                         // visible at once.

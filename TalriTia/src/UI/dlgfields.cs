@@ -36,40 +36,40 @@ namespace TalriTia.UI {
             throw new ArgumentException("labels");
          }
 
-         // tb is the margin around both columns. bb and by are the running tops of the label row
-         // and the text box row.
-         const int tb = 4;
-         int bb = 6;
-         int by = 4;
+         // The margin goes around both columns. labelTop and fieldTop are the running tops of the
+         // label row and the text box row.
+         const int margin = 4;
+         int labelTop = 6;
+         int fieldTop = 4;
 
          _Fields = new FieldList();
          _FieldsOrder = new string[ labels.Length];
 
-         int bn = 0;
+         int fieldIndex = 0;
          foreach( string l in labels) {
             Label lab = new Label();
             lab.Text = l;
-            lab.SetBounds( tb, bb, labelWidth, lab.Height);
+            lab.SetBounds( margin, labelTop, labelWidth, lab.Height);
             Controls.Add( lab);
             TextBox f = new TextBox();
-            f.SetBounds( labelWidth + 2 * tb, by, fieldWidth, f.Height);
+            f.SetBounds( labelWidth + 2 * margin, fieldTop, fieldWidth, f.Height);
             // Keys are lower-cased here and in GetField, so lookups ignore case. Two captions
             // equal except for case share one key, and the later text box takes the entry.
             string ls = l.ToLower();
             _Fields[ ls] = f;
             Controls.Add( f);
-            _FieldsOrder[ bn] = ls;
+            _FieldsOrder[ fieldIndex] = ls;
             // Only the first text box created becomes the focus target.
             if( _FocusField == null) {
                _FocusField = f;
             }
-            bb += f.Height + 4;
-            by += f.Height + 4;
-            bn++;
+            labelTop += f.Height + 4;
+            fieldTop += f.Height + 4;
+            fieldIndex++;
          }
          // Width is three margins plus both columns. For example, 80 + 3 * 4 + 200 = 292. Height
          // adds the button panel below the last row.
-         SetClientSizeCore( labelWidth + 3 * tb + fieldWidth, by + PaBottom.Height);
+         SetClientSizeCore( labelWidth + 3 * margin + fieldWidth, fieldTop + PaBottom.Height);
       }
 
       /// <summary>
