@@ -160,7 +160,7 @@ namespace TalriTia
                     }
             }
             else
-                s.Write((Int32)0);
+                s.Write(0);
         }
 
         /// <summary>
@@ -207,8 +207,7 @@ namespace TalriTia
 
         protected static byte[] DeserializeBuf(BinaryReader s)
         {
-            object o = SerHelpers.Read(s);
-            return (byte[])o;
+            return (byte[])SerHelpers.Read(s);
         }
 
         /// <summary>

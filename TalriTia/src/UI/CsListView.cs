@@ -705,7 +705,7 @@ namespace TalriTia.UI {
          ToolStripItem tsi = (ToolStripItem)sender;
          int index = 0;
          foreach ( ToolStripItem tsiAO in _ComboControl.Items ) {
-            if ( (object)tsiAO == (object)tsi ) break;
+            if ( tsiAO == tsi ) break;
             index++;
          }
          // The sender is found by reference. If it is not among the current menu's items, nothing
@@ -927,9 +927,8 @@ namespace TalriTia.UI {
          if ( !String.IsNullOrEmpty( s ) ) {
             StringFormat format = cellInfo.GetStringFormat();
             if ( cellInfo.VerticalText ) {
-               Rectangle rotateRect = r;
                h = DrawVertText( g, measure,
-                  rotateRect, palette, pp, cellInfo, s );
+                  r, palette, pp, cellInfo, s );
             }
             else {
                if ( measure ) {
@@ -1018,7 +1017,7 @@ namespace TalriTia.UI {
        Rectangle r, ColInfo colInfo, Palette palette, PalettePtr pp,
        ref Rectangle objectRect    // NOT USED AT THE MOMENT
        ) {
-         const int h7 = 20;
+         const int filterHeight = 20;
          if ( !measure ) {
             using ( Brush b = new SolidBrush(
                GetPalette( colInfo ).GetColor( pp, PaletteElement.Back ) ) ) {
@@ -1033,7 +1032,7 @@ namespace TalriTia.UI {
          }
          // Filter cells have a fixed height of 20 whatever their content, and they never set an
          // object rectangle.
-         return h7;
+         return filterHeight;
       }
 
       /*---------------- DrawTextCell -------------------------
@@ -1554,8 +1553,8 @@ namespace TalriTia.UI {
                // Rows past the last one painted now, or all of them when no item is left, are gone.
                _VisibleRows.Count = 0;
                while ( itemIdx < _ItemCount ) {
-                  RowInfo tmpRowInfo = _VisibleRows[ vrIdx ];
-                  RowInfo rowInfo = new RowInfo( tmpRowInfo );
+                  RowInfo cachedRowInfo = _VisibleRows[ vrIdx ];
+                  RowInfo rowInfo = new RowInfo( cachedRowInfo );
                   rowInfo.ItemIndex = itemIdx;
                   rowInfo.Ofs = offset;
                   rowInfo.SetColCount( _Columns.Count );
@@ -1597,7 +1596,7 @@ namespace TalriTia.UI {
                   _VisibleRows.Count = vrIdx + 1;
                   // When a row's height differs from its cached value, everything below it has
                   // moved. The rest of the list is invalidated once, not once per row.
-                  if ( !hChanged && ( tmpRowInfo != null ) && ( tmpRowInfo.Height != rowInfo.Height ) ) {
+                  if ( !hChanged && ( cachedRowInfo != null ) && ( cachedRowInfo.Height != rowInfo.Height ) ) {
                      PaList.Invalidate(
                         new Rectangle( 0, offset, w, h - offset )
                         );
@@ -1771,7 +1770,7 @@ namespace TalriTia.UI {
                }
             }
          }
-         if ( (Object)oldColInfo != (Object)newColInfo && oldColInfo != null ) {
+         if ( oldColInfo != newColInfo && oldColInfo != null ) {
             Trace.WriteLine( String.Format( "MouseColLeave {0}", oldColInfo.Index ) );
          }
          if ( !oldRow || oldRowType != rowType ) {
@@ -1792,7 +1791,7 @@ namespace TalriTia.UI {
             Trace.WriteLine( String.Format( "MouseRowEnter {0}", newItemIndex ) );
             UpdateRow( newItemIndex );
          }
-         if ( (Object)oldColInfo != (Object)newColInfo && newColInfo != null ) {
+         if ( oldColInfo != newColInfo && newColInfo != null ) {
             Trace.WriteLine( String.Format( "MouseColEnter {0}", newColInfo.Index ) );
          }
 
@@ -2046,7 +2045,7 @@ namespace TalriTia.UI {
          // Wheel deltas come in steps of 120 per notch, and the integer division drops smaller
          // deltas. Example: one notch forward with 3 lines per notch gives -3, which scrolls up
          // three items.
-         int delta = -e.Delta / 120 * SystemInformation.MouseWheelScrollLines;
+         int delta = -e.Delta / SystemInformation.MouseWheelScrollDelta * SystemInformation.MouseWheelScrollLines;
          UpdateVScrollPos( Helpers.RangeLimit( SbVert.Value + delta, SbVert.Minimum, SbVert.Maximum ) );
       }
 
